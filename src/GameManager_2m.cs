@@ -71,12 +71,13 @@ public class GameManager_2m : MonoBehaviour
     bool runClock;
     int playClock;
     bool runPlayClock;
+    public enum PlayStatus { PRESNAP = 1, BALL_LIVE = 2 }
     int _playStatus;
     /// <summary>
     /// Every assignment raises PlayStatusChanged, including the reset to 0 when a game ends or a
     /// turnover on downs occurs.
     /// </summary>
-    int PlayStatus
+    int playStatus
     {
         get {
             return _playStatus;
@@ -181,6 +182,7 @@ public class GameManager_2m : MonoBehaviour
         // must run after those settings are chosen.
         time = GameSettings_2m.GetTime();
         ui.clock.text = ClockText();
+        ui.tipText.text = GameTips_2m.GetGameTip();
         timeouts = GameSettings_2m.GetTimeouts();
         // This assumes exactly three timeout images in ui.timeouts. A filled centre marks a
         // timeout that is still available.
@@ -223,7 +225,7 @@ public class GameManager_2m : MonoBehaviour
         drive = new Drive();
         // Status 1 means the offense is lining up. ClockRunning only ends the game on expiry while
         // the status is 1.
-        PlayStatus = 1;
+        playStatus = 1;
 
         TeamManager_2m.instance.PrepareCpuDefense();
         TeamManager_2m.instance.PrepareOffense();
@@ -275,7 +277,7 @@ public class GameManager_2m : MonoBehaviour
         playClock = 40;
         runPlayClock = false;
         down = 1;
-        PlayStatus = 0;
+        playStatus = 0;
     }
 
     public bool GetActiveGame() { return activeGame; }
@@ -289,7 +291,7 @@ public class GameManager_2m : MonoBehaviour
     public int GetDown() { return down; }
     public string GetYardsToGo() { return yardsToGo; }
     public int GetPlayClock() { return playClock; }
-    public int GetPlayStatus() { return PlayStatus; }
+    public int GetPlayStatus() { return playStatus; }
 
     void SetupPlay()
     {
@@ -588,7 +590,7 @@ public class GameManager_2m : MonoBehaviour
         {
             // Setting status 0 raises PlayStatusChanged before the camera, canvas and audio are
             // switched off.
-            PlayStatus = 0;
+            playStatus = 0;
             activeGame = false;
             gameCamera.enabled = false;
             ui.canvas.enabled = false;
@@ -637,7 +639,7 @@ public class GameManager_2m : MonoBehaviour
         }
         // Time running out only ends the game on its own while the play is at status 1. Once the
         // snap has happened (status 2), ending is left to EndPlay when the play finishes.
-        if(time <= 0 && PlayStatus == 1)
+        if(time <= 0 && playStatus == 1)
         {
             EndPlay(-1);
         }
@@ -719,8 +721,8 @@ public class GameManager_2m : MonoBehaviour
     {
         if (status >= 0 || status <= 3)
         {
-            PlayStatus = status;
-            if(PlayStatus == 2)
+            playStatus = status;
+            if(playStatus == 2)
             {
                 RunPlayClock(false);
                 if (!runClock)
@@ -729,7 +731,7 @@ public class GameManager_2m : MonoBehaviour
                 }
             }
         }
-        Debug.Log("Playstatus: " + PlayStatus);
+        Debug.Log("Playstatus: " + playStatus);
     }
 
     void CheckFirstDown()
@@ -777,7 +779,7 @@ public class GameManager_2m : MonoBehaviour
             // down > 4 and ends the game.
             if (down > 4)
             {
-                PlayStatus = 0;
+                playStatus = 0;
                 return;
             }
         }

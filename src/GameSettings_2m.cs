@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public static class GameSettings_2m {
+    public enum Difficulty { EASY, NORMAL, HARD, LEGACY }
     private static string gameVersion = "v1.1.2";
 
     private static int time, difficulty, timeouts;

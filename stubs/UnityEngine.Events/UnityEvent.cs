@@ -1,0 +1,14 @@
+// Stand-in for Unity's UnityEngine.Events (UnityEvent<T>, UnityAction<T>): the scene's wiring of UI events.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void Invoke(T0 arg0) { foreach (var call in listeners.ToArray()) call(arg0); }
+    }
+}
