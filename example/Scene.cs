@@ -274,11 +274,16 @@ public static class Scene
             groups[panels[i].ToLower()] = rotator;
         }
         groups["customize"] = Window("PlayerWindow", go.transform);
-        groups["team"] = Window("UniformWindow", go.transform);
         menu.notificationWindow = Window("NotificationWindow", go.transform).gameObject;
         menu.notification = Text("Notification", menu.notificationWindow.transform, "").GetComponent<TextMeshProUGUI>();
+        // The sub-windows slide in and out and stay active; the team editor is the team one.
         foreach (string sub in new[] { "TeamWindow", "DefenseWindow" })
-            Named[sub] = Child(sub, go.transform, Vector3.zero).gameObject.AddComponent<RectTransform>().gameObject;
+        {
+            Transform t = Child(sub, go.transform, Vector3.zero);
+            t.gameObject.AddComponent<RectTransform>();
+            Named[sub] = t.gameObject;
+        }
+        groups["team"] = Named["TeamWindow"].transform;
         GameObject announcement = Text("Announcement", go.transform, "");
         announcement.SetActive(false);
         menu._announcement = announcement;

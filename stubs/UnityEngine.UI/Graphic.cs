@@ -4,7 +4,8 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform { get { var rt = GetComponent<RectTransform>(); return rt != null ? rt : transform as RectTransform; } }
+        // A UI graphic always sits on a RectTransform (Unity requires one); it is added if the host left it out.
+        public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
     }
 
     public class Image : Graphic

@@ -45,7 +45,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();
-            foreach (GameObject go in GameObject.all.ToArray())
+            foreach (GameObject go in GameObject.all)
             {
                 if (!go.activeInHierarchy) continue;
                 if (go is T g) found.Add(g);
@@ -54,20 +54,11 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // The scripts copy GameObjects only.
         public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is Component comp)
-            {
-                GameObject copy = Instantiate(comp.gameObject);
-                return (T)(Object)copy.components[comp.gameObject.components.IndexOf(comp)];
-            }
+            var go = (GameObject)(Object)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (!(original is GameObject go))
-            {
-                var asset = (Object)Copy(original, map, true);
-                asset.name = original.name + "(Clone)";
-                return (T)asset;
-            }
             var pairs = new List<(Component, Component)>();
             GameObject clone = Shell(go, null, map, pairs);
             clone.name = go.name + "(Clone)";
@@ -108,35 +99,46 @@ namespace UnityEngine
             {
                 if (Array.IndexOf(Bookkeeping, t) >= 0) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, Copy(f.GetValue(from), map, false));
+                {
+                    object v = f.GetValue(from);
+                    // Delegates and other runtime state are not serialized: the copy keeps what its constructor gave.
+                    if (v is Delegate || IsRuntime(v)) continue;
+                    f.SetValue(to, Copy(v, map));
+                }
             }
+        }
+
+        static bool IsRuntime(object v)
+        {
+            return v != null && !(v is string || v is IList || v.GetType().IsValueType) && v.GetType().Namespace?.StartsWith("System") == true;
         }
 
         // Objects of the copied tree map to their copies, other engine objects stay shared; arrays, lists and plain
         // class instances are copied deeply, as Unity's serializer would.
-        static object Copy(object v, Dictionary<object, object> map, bool asset)
+        static object Copy(object v, Dictionary<object, object> map)
         {
             if (v == null || v is string || v is Delegate || v.GetType().IsValueType) return v;
             object done;
             if (map.TryGetValue(v, out done)) return done;
-            if (v is Object && !asset) return v;
+            if (v is Object) return v;
             Type type = v.GetType();
             if (v is Array a)
             {
                 Array arr = Array.CreateInstance(type.GetElementType(), a.Length);
                 map[v] = arr;
-                for (int i = 0; i < a.Length; i++) arr.SetValue(Copy(a.GetValue(i), map, false), i);
+                for (int i = 0; i < a.Length; i++) arr.SetValue(Copy(a.GetValue(i), map), i);
                 return arr;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(type);
                 map[v] = list;
-                foreach (object item in (IList)v) list.Add(Copy(item, map, false));
+                foreach (object item in (IList)v) list.Add(Copy(item, map));
                 return list;
             }
-            if (type.Namespace != null && type.Namespace.StartsWith("System")) return v;
-            object copy = RuntimeHelpers.GetUninitializedObject(type);
+            if (IsRuntime(v)) return v;
+            object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
             map[v] = copy;
             CopyFields(v, copy, map);
             return copy;

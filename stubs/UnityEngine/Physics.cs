@@ -109,7 +109,7 @@ namespace UnityEngine
             return hit.collider != null;
         }
 
-        /// Called by EngineHost after FixedUpdate, once a frame.
+        // Called by EngineHost after FixedUpdate, once a frame.
         public static void Simulate(float dt)
         {
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
