@@ -128,8 +128,8 @@ public static class Scene
         controls.audibleTMP = Child("Audible", overlayObject.transform, Vector3.zero).gameObject.AddComponent<TextMeshPro>();
         controls.audibleTMP.gameObject.SetActive(false);
 
-        MainMenu_2m menu = Menu();
         new GameObject("AdManager").AddComponent<AdManager_2m>();
+        MainMenu_2m menu = Menu();
         StatsGame_2m stats = Stats();
 
         GameObject cinema = new GameObject("Camera_Cinema");
