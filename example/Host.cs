@@ -19,7 +19,6 @@ public class Host
 {
     public bool Quit { get; private set; }
     float hold; // seconds the next press is held
-    static readonly Vector2 sky = new Vector2(1, 1079); // a screen point where a touch hits nothing on the field
 
     public static void Main()
     {
@@ -97,6 +96,9 @@ public class Host
             Quit = true;
     }
 
+    // A screen point where a touch hits nothing on the field: the top left corner.
+    static Vector2 Sky { get { return new Vector2(1, UnityEngine.Screen.height - 1); } }
+
     static float F(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
@@ -107,9 +109,13 @@ public class Host
     void Press(string name, string[] args)
     {
         int dot = name.LastIndexOf('.');
-        Type type = FindType(name.Substring(0, dot));
+        Type type = dot < 0 ? null : FindType(name.Substring(0, dot));
+        if (type == null)
+        {
+            Console.WriteLine("no type " + name);
+            return;
+        }
         object target = Instance(type);
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = sky });
         MethodInfo method = null;
         object[] values = null;
         foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
@@ -129,6 +135,7 @@ public class Host
             Console.WriteLine("no method " + name + " taking these " + args.Length + " arguments");
             return;
         }
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = Sky });
         try
         {
             object result = method.Invoke(method.IsStatic ? null : target, values);
@@ -143,9 +150,9 @@ public class Host
         }
         EngineHost.Frame();
         for (float t = 0; t < hold; t += Time.fixedDeltaTime)
-            Touch(TouchPhase.Stationary, sky);
+            Touch(TouchPhase.Stationary, Sky);
         hold = 0;
-        Touch(TouchPhase.Ended, sky);
+        Touch(TouchPhase.Ended, Sky);
         Input.SetTouches();
     }
 
@@ -296,15 +303,17 @@ public class Host
         return o == null ? "null" : o is IEnumerable && !(o is string) ? string.Join(", ", ((IEnumerable)o).Cast<object>().Select(Show)) : o.ToString();
     }
 
-    // Every visible text: active texts and input fields, not under a hidden canvas or a camera that is
-    // off, nor with their renderer off or faded out; grouped by their top-level object.
+    // Every visible text: active texts, input fields and dropdown captions, not under a hidden canvas or
+    // a camera that is off, nor with their renderer off or faded out; grouped by their top-level object.
     static void ShowScreen()
     {
         List<Transform> roots = new List<Transform>();
         Dictionary<Transform, List<string>> lines = new Dictionary<Transform, List<string>>();
         foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
         {
-            string text = b is TMP_Text ? ((TMP_Text)b).text : b is InputField ? ((InputField)b).text : null;
+            Dropdown dropdown = b as Dropdown;
+            string text = b is TMP_Text ? ((TMP_Text)b).text : b is InputField ? ((InputField)b).text
+                : dropdown != null && dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : null;
             if (string.IsNullOrEmpty(text) || !Visible(b))
                 continue;
             Transform root = b.transform.root;
@@ -313,7 +322,10 @@ public class Host
                 roots.Add(root);
                 lines[root] = new List<string>();
             }
-            lines[root].Add(b.name + ": " + Regex.Replace(text, "<[^>]*>", "").Replace("\n", " / ").Trim());
+            string path = b.name;
+            for (Transform t = b.transform.parent; t != null && t != root; t = t.parent)
+                path = t.name + "/" + path;
+            lines[root].Add(path + ": " + Regex.Replace(text, "<[^>]*>", "").Replace("\n", " / ").Trim());
         }
         foreach (Transform root in roots)
         {
@@ -331,13 +343,16 @@ public class Host
         Renderer renderer = b.GetComponent<Renderer>();
         if (renderer != null && !renderer.enabled)
             return false;
+        bool seen = false;
         for (Transform t = b.transform; t != null; t = t.parent)
         {
             Canvas canvas = t.GetComponent<Canvas>();
             Camera camera = t.GetComponent<Camera>();
             if ((canvas != null && !canvas.enabled) || (camera != null && !camera.enabled))
                 return false;
+            seen |= canvas != null || camera != null;
         }
-        return true;
+        // Texts out on the field are seen through the game camera.
+        return seen || GameCamera().enabled;
     }
 }

@@ -2,7 +2,6 @@
 // reference, fills their inspector fields as the scene's serializer would, wires the UI events the
 // scene wires, then lets the engine run Awake/OnEnable and the first frame.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -52,7 +51,7 @@ public static class Scene
 
         GameObject util = new GameObject("UtilityManager");
         util.AddComponent<UtilityManager_2m>();
-        UniformManager_2m uniform = util.AddComponent<UniformManager_2m>();
+        util.AddComponent<UniformManager_2m>();
         util.AddComponent<AccountManager_2m>();
         TeamConfig_2m teamConfig = util.AddComponent<TeamConfig_2m>();
         util.AddComponent<StatsLifetime_2m>();
@@ -97,6 +96,8 @@ public static class Scene
         gm.ui.canvas = Child("GameUI", camGame, Vector3.zero).gameObject.AddComponent<Canvas>();
         gm.ui.canvas.enabled = false;
         gm.ui.timeouts = new Image[3];
+        gm.ui.userName = Text("userName", gm.ui.canvas.transform, "You").GetComponent<TextMeshProUGUI>();
+        gm.ui.oppName = Text("oppName", gm.ui.canvas.transform, "CPU").GetComponent<TextMeshProUGUI>();
         for (int i = 0; i < 11; i++)
         {
             gm.Offensive_Player[i] = Slot(Player(oSlot[i], oName[i], true, oPos[i], oNumber[i], oRate[oPos[i]], new Vector3(oX[i], 0, oZ[i]), gm, ballManager));
@@ -283,7 +284,7 @@ public static class Scene
             t.gameObject.AddComponent<RectTransform>();
             Named[sub] = t.gameObject;
         }
-        groups["team"] = Named["TeamWindow"].transform;
+        groups["team"] = Named["TeamWindow"].transform; // rather than the Team panel
         GameObject announcement = Text("Announcement", go.transform, "");
         announcement.SetActive(false);
         menu._announcement = announcement;
@@ -294,6 +295,7 @@ public static class Scene
         menu.ui.connected.gameObject.SetActive(false);
         menu.ui.username.gameObject.SetActive(false);
         menu.ui.backPanel.SetActive(false);
+        menu.ui.autoSignIn.fillCenter = menu.ui.fieldQuality.fillCenter = menu.ui.playerIcons.fillCenter = false;
         Text("Text", menu.leaderboards.Connect.transform, "Connect an account to see the leaderboards");
         menu.leaderboards.Main.SetActive(false);
         menu.customize.skin.options = Options("Black", "White");
@@ -310,10 +312,16 @@ public static class Scene
         return menu;
     }
 
-    static Transform Window(string name, Transform parent)
+    static Transform Hidden(string name, Transform parent)
     {
         Transform t = Child(name, parent, Vector3.zero);
         t.gameObject.SetActive(false);
+        return t;
+    }
+
+    static Transform Window(string name, Transform parent)
+    {
+        Transform t = Hidden(name, parent);
         Named[name] = t.gameObject;
         return t;
     }
@@ -347,8 +355,10 @@ public static class Scene
         stats.statsCamera = new GameObject("Camera_Stats").AddComponent<Camera>();
         stats.statsCamera.enabled = false;
         stats.TeamSection = Child("TeamSection", go.transform, Vector3.zero).gameObject;
-        foreach (string section in new[] { "PassingSection", "RushingSection", "ReceivingSection", "DefenseSection" })
-            typeof(StatsGame_2m).GetField(section).SetValue(stats, Window(section, go.transform).gameObject);
+        stats.PassingSection = Hidden("PassingSection", go.transform).gameObject;
+        stats.RushingSection = Hidden("RushingSection", go.transform).gameObject;
+        stats.ReceivingSection = Hidden("ReceivingSection", go.transform).gameObject;
+        stats.DefenseSection = Hidden("DefenseSection", go.transform).gameObject;
         stats.stepsUpdate = Child("StepsUpdate", go.transform, Vector3.zero).gameObject.AddComponent<RectTransform>();
         stats.points = Text("Points", stats.stepsUpdate, "").GetComponent<TextMeshProUGUI>();
         stats.watchAd = Child("WatchAd", go.transform, Vector3.zero).gameObject.AddComponent<Button>();
@@ -363,6 +373,7 @@ public static class Scene
     // Fills what the scene's serializer would: null object references get an object of their own (the
     // scene's single instance for the game's scripts), nested [Serializable] groups and their arrays are
     // created and filled. Runtime-only fields are left alone.
+    // Fields the scripts set while running (owner, rows' texts, the edited or controlled player).
     static readonly HashSet<string> runtime = new HashSet<string> { "ballOwner", "info", "stat", "player", "previewPlayer", "JerseyTex" };
 
     static void Fill(object owner, Transform parent)
@@ -435,7 +446,7 @@ public static class Scene
     {
         if (t.Assembly == game)
             return Find(t);
-        if (t == typeof(Texture2D) || t == typeof(Texture))
+        if (t == typeof(Texture2D))
             return new Texture2D(64, 64);
         if (t == typeof(RenderTexture))
             return new RenderTexture(64, 64, 24);
@@ -449,8 +460,6 @@ public static class Scene
             return new AudioClip();
         Transform at = Child(name, parent, Vector3.zero);
         GameObject go = at.gameObject;
-        if (t == typeof(Camera))
-            go.AddComponent<Camera>().enabled = false;
         if (name == "infoRow" || name == "statRow")
             Row(at, name == "infoRow" ? 3 : 7);
         if (name == "purchaseBtn")
@@ -466,7 +475,10 @@ public static class Scene
             return go;
         if (t == typeof(Transform))
             return at;
-        return t == typeof(Camera) ? go.GetComponent<Camera>() : go.AddComponent(t == typeof(Renderer) ? typeof(MeshRenderer) : t == typeof(Collider) ? typeof(BoxCollider) : t);
+        Component made = go.AddComponent(t == typeof(Renderer) ? typeof(MeshRenderer) : t == typeof(Collider) ? typeof(BoxCollider) : t);
+        if (made is Camera)
+            ((Camera)made).enabled = false; // the scripts switch their cameras on when they use them
+        return made;
     }
 
     /// <summary>

@@ -1102,12 +1102,16 @@ public class PlayerControls_2m : MonoBehaviour
     {
       if (gameManager.Offensive_Player[i].info.routeObject == null)
       {
+        overlayCamera.enabled = true;
+        audibleTMP.gameObject.SetActive(true);
         audibleTMP.text = "Missing Routes";
         audibleTMP.alpha = 0f;
         LeanTween.value(audibleTMP.gameObject, a => audibleTMP.alpha = a, 0f, 1f, 0.75f);
         yield return Yielders.Get(0.75f);
         LeanTween.value(audibleTMP.gameObject, a => audibleTMP.alpha = a, 1f, 0f, 0.75f);
         yield return Yielders.Get(0.75f);
+        audibleTMP.gameObject.SetActive(false);
+        overlayCamera.enabled = false;
         yield break; //Can't save audible
       }
     }

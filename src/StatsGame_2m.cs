@@ -640,12 +640,13 @@ public class StatsGame_2m : MonoBehaviour
 				receiving[receiving.Count - 1].stat[4].text = string.Format("Long\n{0}", gameManager.Offensive_Player[i].info.playerStatistics.receivingLong);
 			}
 
-			// Unlike the offense sections, the defense section is not switched on here. It only
-			// appears when ShowDefense runs.
+			// The defense section is switched on while its rows are filled; ShowOffense hides it
+			// again until ShowDefense runs.
 			if (gameManager.Defensive_Player[i].info.playerStatistics.HasDefensiveStats())
 			{
 				if (!showDefense)
 				{
+					DefenseSection.SetActive(true);
 					showDefense = true;
 				}
 

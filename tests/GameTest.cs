@@ -45,6 +45,10 @@ public abstract class GameTest : IDisposable
         return (T)Scene.Find(typeof(T));
     }
 
+    protected static MainMenu_2m Menu { get { return Get<MainMenu_2m>(); } }
+    protected static AccountManager_2m.Info Info { get { return AccountManager_2m.instance.info; } }
+    protected static TeamManager_2m Team { get { return TeamManager_2m.instance; } }
+
     public virtual void Dispose()
     {
         string logged = string.Join("\n", EngineHost.Exceptions.Select(e => e.ToString()));
