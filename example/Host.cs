@@ -27,6 +27,15 @@ public class Host
         // The game's server, in this process: a couple of messages for the menu's ticker.
         GameServer.AddAnnouncement("Welcome to the league!");
         GameServer.AddAnnouncement("Sign in to put your team on the leaderboards.");
+        // ... and two other users' records for the leaderboards.
+        for (int k = 1; k <= 2; k++)
+        {
+            string id = "user" + k, user = k == 1 ? "Rook" : "Blitz";
+            Post("Team", new Leaderboards_2m.Team { UserID = id, Username = user, WinsEasy = 3 * k, WinsMedium = k, WinsHard = k - 1, WinsHead2Head = k, LossHead2Head = 1, WinsIronman = k });
+            Post("Passing", new Leaderboards_2m.Passing { UserID = id, Username = user, Name = "Dawson", Number = "7", Offense = true, PassAttempts = 20 * k, PassCompletions = 13 * k, PassYards = 160 * k, PassAverage = 8, PassTouchdowns = k, PassInterceptions = 3 - k, PassLong = 30 + 10 * k, TimesSacked = k });
+            Post("Rushing", new Leaderboards_2m.Rushing { UserID = id, Username = user, Name = "Grady", Number = "22", Offense = true, PosID = 4, RushingAttempts = 12 * k, RushingYards = 50 * k, RushingAverage = 50f / 12, RushingTouchdowns = k, RushingLong = 12 + k });
+            Post("Receiving", new Leaderboards_2m.Receiving { UserID = id, Username = user, Name = "Pike", Number = "81", Offense = true, PosID = 1, ReceivingCatches = 6 * k, ReceivingYards = 70 * k, ReceivingAverage = 70f / 6, ReceivingTouchdowns = k, ReceivingLong = 25 + k });
+        }
         Scene.Build(saves);
         Host host = new Host();
         Console.Write(host.Execute("wait 1") + host.Execute("screen"));
@@ -38,6 +47,11 @@ public class Host
             Console.WriteLine("> " + line.Trim());
             Console.Write(host.Execute(line));
         }
+    }
+
+    static void Post(string board, Leaderboards_2m.Info record)
+    {
+        GameServer.PostRecord(board, Newtonsoft.Json.JsonConvert.SerializeObject(record));
     }
 
     /// <summary>
@@ -266,12 +280,10 @@ public class Host
         path = path.TrimStart('@');
         string[] parts = path.Split('.');
         Type type = FindType(parts[0]);
-        if (type == null)
-        {
-            GameObject named;
-            return Scene.Named.TryGetValue(path, out named) ? named : GameObject.Find(path);
-        }
-        object o = Instance(type);
+        GameObject named = null;
+        if (type == null && !Scene.Named.TryGetValue(parts[0], out named))
+            named = GameObject.Find(parts[0]);
+        object o = type == null ? named : Instance(type);
         foreach (string part in parts.Skip(1))
         {
             int i;
@@ -300,7 +312,11 @@ public class Host
 
     static string Show(object o)
     {
-        return o == null ? "null" : o is IEnumerable && !(o is string) ? string.Join(", ", ((IEnumerable)o).Cast<object>().Select(Show)) : o.ToString();
+        if (o is Vector2 || o is Vector3 || o is Color)
+            return string.Join(", ", o.GetType().GetFields().Where(f => !f.IsStatic).Select(f => ((float)f.GetValue(o)).ToString("0.##", CultureInfo.InvariantCulture)));
+        if (o is Dropdown.OptionData)
+            return ((Dropdown.OptionData)o).text;
+        return o == null ? "null" : o is IEnumerable && !(o is Transform) && !(o is string) ? string.Join(", ", ((IEnumerable)o).Cast<object>().Select(Show)) : o.ToString();
     }
 
     // Every visible text: active texts, input fields and dropdown captions, not under a hidden canvas or

@@ -517,11 +517,12 @@ public class GameManager_2m : MonoBehaviour
         else
         {
             // A play that was not thrown and has no runner is treated as a sack of the ball owner.
-            // This requires tackledBy to be set.
+            // Out of bounds behind the line there is no tackler, and no defender is credited.
             if (!ballManager.HaveRunner())//Sack
             {
                 ballManager.GetBallOwnerInfo().playerStatistics.timesSacked++;
-                ballManager.GetBallOwnerInfo().tackledBy.playerStatistics.sacks++;
+                if (ballManager.GetBallOwnerInfo().tackledBy != null)
+                    ballManager.GetBallOwnerInfo().tackledBy.playerStatistics.sacks++;
             }
             else
             {
