@@ -42,6 +42,14 @@ public abstract class MatchTest : GameTest
     }
 
     /// <summary>
+    /// The joystick nudged and let go: the snap, the quarterback standing in the pocket.
+    /// </summary>
+    protected void Snap()
+    {
+        Run("stick 0 0.1", "stick 0 0", "wait 0.1");
+    }
+
+    /// <summary>
     /// The quarterback (given top speed) snaps, breaks left past the line and turns upfield along the sideline.
     /// </summary>
     protected void Scramble()
@@ -164,7 +172,8 @@ public class MatchTests : MatchTest
     {
         StartMatch();
         float los = gm.GetYard();
-        Run("stick 0 0.1", "stick 0 0", "tap 18 -24", "wait 0.3");
+        Snap();
+        Run("tap 18 -24", "wait 0.3");
 
         Assert.True(ball.GetBallInAir() && ball.GetWasThrown());
         Assert.Null(ball.GetBallOwner());
@@ -214,7 +223,8 @@ public class MatchTests : MatchTest
         Assert.NotNull(wr2.routeObject);
         Assert.True(wr2.wayPoints.Count >= 2);
         Assert.False(pc.IsDrawingRoute());
-        Run("stick 0 0.1", "stick 0 0", "wait 1.5");
+        Snap();
+        Run("wait 1.4");
         Assert.True(wr2.live_isMoving);
         Assert.True(wr2.transform.position.z > los + 3 && Mathf.Abs(wr2.transform.position.x - 18) < 0.5f);
 
@@ -268,7 +278,8 @@ public class MatchTests : MatchTest
         StartMatch();
         Vector3 qb = Off(0).transform.position;
         float[] toQb = Enumerable.Range(0, 4).Select(i => Vector3.Distance(Def(i).transform.position, qb)).ToArray();
-        Run("stick 0 0.1", "stick 0 0", "wait 0.5");
+        Snap();
+        Run("wait 0.4");
 
         // The linemen rush the quarterback and the offensive line blocks them.
         Assert.All(Enumerable.Range(0, 4), i => Assert.True(Vector3.Distance(Def(i).transform.position, qb) < toQb[i]));
@@ -366,7 +377,8 @@ public class MatchTests : MatchTest
         Assert.Equal(combine.RenderTex.width, tex.width);
 
         StartMatch();
-        Run("stick 0 0.1", "stick 0 0", "tap 18 -24", "wait 0.5");
+        Snap();
+        Run("tap 18 -24", "wait 0.4");
         Vector3 toBall = (ball.transform.position - cinema.tvCam.position).normalized;
         Assert.True(Vector3.Dot(cinema.tvCam.forward, toBall) > 0.9999f);
 

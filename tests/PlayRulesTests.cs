@@ -15,11 +15,6 @@ public class PlayRulesTests : MatchTest
         return string.Join(" ", achievements.Where(a => System.Convert.ToBoolean(record.GetType().GetField(a).GetValue(record))));
     }
 
-    void Snap()
-    {
-        Run("stick 0 0.1", "stick 0 0", "wait 0.1");
-    }
-
     [Fact]
     public void OutOfBoundsBehindTheLine_EndsThePlayAsASack()
     {
@@ -126,6 +121,7 @@ public class PlayRulesTests : MatchTest
         Assert.Equal(0, gm.GetPlayStatus());
         Assert.False(GameSettings_2m.GetDriveSuccess());
         Until(() => Get<StatsGame_2m>().canvas.enabled, 2);
+        Assert.True(Get<StatsGame_2m>().canvas.enabled);
         Assert.Equal(0, StatsLifetime_2m.instance.teamStats.WinsEasy);
     }
 
