@@ -202,8 +202,7 @@ public class Host
     // The screen point where the game camera sees field point (x, 0, z).
     static Vector2 Seen(Vector3 point)
     {
-        Vector3 s = GameCamera().WorldToScreenPoint(point);
-        return new Vector2(s.x, s.y);
+        return GameCamera().WorldToScreenPoint(point);
     }
 
     static void Touch(TouchPhase phase, Vector2 at)

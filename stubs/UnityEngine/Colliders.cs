@@ -15,10 +15,8 @@ namespace UnityEngine
 
         protected Vector3 LossyScale()
         {
-            Vector3 s = new Vector3(1, 1, 1);
-            for (Transform t = transform; t != null; t = t.parent)
-                s = new Vector3(s.x * Math.Abs(t.localScale.x), s.y * Math.Abs(t.localScale.y), s.z * Math.Abs(t.localScale.z));
-            return s;
+            Vector3 s = transform.lossyScale;
+            return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
         }
     }
 

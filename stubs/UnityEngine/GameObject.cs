@@ -15,14 +15,11 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             all.Add(this);
             AddTransform(typeof(Transform));
-            foreach (Type t in components) AddComponent(t);
         }
 
         public bool activeSelf { get { return activeSelfField; } }

@@ -51,7 +51,6 @@ namespace UnityEngine
                 else { ey = MathF.Atan2(-m20, m00); ez = 0; }
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Deg(float radians)

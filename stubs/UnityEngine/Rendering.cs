@@ -1,8 +1,6 @@
 // Stands in for UnityEngine's rendering types (Renderer, MeshRenderer, SkinnedMeshRenderer, Material, Texture, Texture2D,
 // RenderTexture, Mesh, Sprite, Light): nothing is drawn. Textures keep real pixels; a render texture stays blank, so
 // ReadPixels from it gives a blank placeholder.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -23,7 +21,6 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Texture mainTexture;
-        Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
 
         public Material() { }
 
@@ -32,10 +29,9 @@ namespace UnityEngine
             name = source.name;
             color = source.color;
             mainTexture = source.mainTexture;
-            textures = new Dictionary<int, Texture>(source.textures);
         }
 
-        public void SetTexture(int nameID, Texture value) { textures[nameID] = value; }
+        public void SetTexture(int nameID, Texture value) { }
     }
 
     public enum TextureFormat { RGB24 }
@@ -61,8 +57,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
         public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { colors.CopyTo(pixels, 0); }
         public void Apply() { }
 
         // Copies the source rectangle of RenderTexture.active to (destX, destY).

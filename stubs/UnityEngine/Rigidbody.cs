@@ -17,14 +17,13 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         public RigidbodyConstraints constraints;
 
         public Vector3 position { get { return transform.position; } }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force / mass; // an impulse
+            velocity += force; // an impulse on a mass of 1
         }
 
         internal void Step(float dt)

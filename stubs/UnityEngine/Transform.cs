@@ -35,7 +35,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {

@@ -1,5 +1,5 @@
 // Stands in for Vectrosity's VectorLine: the line-of-scrimmage, first-down and route lines, kept as plain state
-// (points, flags) with a GameObject of their own; nothing is drawn.
+// (flags) with a GameObject of their own; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,8 +11,6 @@ namespace Vectrosity
 
     public class VectorLine
     {
-        public string name;
-        public Vector3[] points3;
         public GameObject vectorObject;
         public bool active = true, isAutoDrawing, continuousTexture;
         public int depth;
@@ -24,8 +22,6 @@ namespace Vectrosity
 
         public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType, Joins joins)
         {
-            this.name = name;
-            points3 = points;
             vectorObject = new GameObject(name);
         }
 
@@ -33,7 +29,7 @@ namespace Vectrosity
 
         public static void SetCamera(Camera camera, bool useOrthoCamera) { }
 
-        public void Resize(Vector3[] points) { points3 = points; }
+        public void Resize(Vector3[] points) { }
 
         public void Draw3DAuto() { isAutoDrawing = true; }
 
