@@ -172,8 +172,9 @@ public class BallManager_2m : MonoBehaviour
                 else
                 {
                     // A defender gaining an in-bounds ball ends the play as an interception
-                    // charged to Offensive_Player[0].
+                    // charged to Offensive_Player[0] and credited to the defender.
                     gameManager.Offensive_Player[0].info.playerStatistics.passInterceptions++;
+                    playerInfo.playerStatistics.interceptions++;
                     // 45.72 is the z the touchdown check in EventChecker also uses, so this branch
                     // covers interceptions past that line.
                     if (transform.position.z > 45.72f)

@@ -69,6 +69,7 @@ public class GameManager_2m : MonoBehaviour
     string yardsToGo;
     int down;
     bool runClock;
+    Coroutine clockRunning;
     int playClock;
     bool runPlayClock;
     public enum PlayStatus { PRESNAP = 1, BALL_LIVE = 2 }
@@ -583,7 +584,8 @@ public class GameManager_2m : MonoBehaviour
         // A forced collection during the transition, while the overlay hides the field, keeps a
         // pause from landing in live play.
         System.GC.Collect();
-        if (!end)
+        // Time that ran out during the transition ends the game too.
+        if (!end && time > 0)
         {
             SetupPlay();
         }
@@ -605,15 +607,16 @@ public class GameManager_2m : MonoBehaviour
     }
 
     /// <summary>
-    /// Callers check runClock before passing true. Each true call starts another ClockRunning
-    /// coroutine, and each extra one would decrement time again every second.
+    /// Callers check runClock before passing true. The ClockRunning still waiting its second is
+    /// stopped first, so only one clock counts at a time.
     /// </summary>
     public void RunClock(bool running)
     {
         runClock = running;
+        if (clockRunning != null) StopCoroutine(clockRunning);
         if (runClock)
         {
-            StartCoroutine(ClockRunning());
+            clockRunning = StartCoroutine(ClockRunning());
         }
     }
 

@@ -1172,7 +1172,7 @@ public class PlayerInfo_2m : MonoBehaviour
     public void MoveToSpot(Vector3 point)
     {
         // The spot is kept within 5 m behind the line and within 15 m of the middle. Then its x
-        // and z are scaled toward the world origin if it is more than 15 m from the ball.
+        // and z are scaled toward the ball if it is more than 15 m from the ball.
         if (gameManager.GetYard() - point.z > 5.0f)
         {
             point.z = gameManager.GetYard() - 5.0f;
@@ -1189,8 +1189,8 @@ public class PlayerInfo_2m : MonoBehaviour
         {
             float scale = 15.0f / distance;
             Debug.Log(scale);
-            point.x *= scale;
-            point.z *= scale;
+            point.x = football.position.x + (point.x - football.position.x) * scale;
+            point.z = football.position.z + (point.z - football.position.z) * scale;
             Debug.Log(point);
         }
 
@@ -1414,10 +1414,11 @@ public class PlayerInfo_2m : MonoBehaviour
 
         while (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE && !goingForBall)
         {
-            // After a catch, the defender switches to chasing the ball owner.
+            // After a catch, the defender and his interceptor switch to chasing the ball owner.
             if (!offense && ballManager.GetBallOwner() != null && ballManager.GetWasThrown() && target != ballManager.GetBallOwnerInfo())
             {
                 target = ballManager.GetBallOwnerInfo();
+                interceptor.LoadTarget(ref target, this);
             }
 
             targetSpot = interceptor.GetPoint();

@@ -190,6 +190,11 @@ public class MatchTests : MatchTest
         Assert.Equal(1, receiver.playerStatistics.receivingCatches);
         Assert.Equal(1, Off(0).playerStatistics.passCompletions);
         Assert.True(ball.HaveRunner());
+        // Every defender in pursuit runs at the catcher, a blitzer that was after the quarterback too.
+        Run("wait 0.3");
+        PlayerInfo_2m[] pursuers = Enumerable.Range(0, 11).Select(Def).Where(d => !d.GetInBlock() && Vector3.Distance(d.transform.position, receiver.transform.position) > 5).ToArray();
+        Assert.Contains(pursuers, d => d.GetDefAssignment() == 0);
+        Assert.All(pursuers, d => Assert.True(Vector3.Dot(d.PlayerVelocity.normalized, (receiver.transform.position - d.transform.position).normalized) > 0.9f, d.name));
 
         // The run after the catch ends out of bounds; the gain is his and the passer's.
         Run("stick 1 0");
@@ -285,11 +290,17 @@ public class MatchTests : MatchTest
         Assert.All(Enumerable.Range(0, 4), i => Assert.True(Vector3.Distance(Def(i).transform.position, qb) < toQb[i]));
         Until(() => Enumerable.Range(0, 4).Any(i => Def(i).GetInBlock()), 1);
         Assert.Contains(true, Enumerable.Range(0, 4).Select(i => Def(i).GetInBlock()));
+        // The lineman's joint holds the rusher where he was from him.
+        PlayerInfo_2m lineman = Enumerable.Range(6, 5).Select(Off).First(o => o.blockJoint != null);
+        Transform rusher = lineman.blockJoint.connectedBody.transform;
+        Vector3 offset = rusher.position - lineman.transform.position;
+        Run("wait 0.3");
+        Assert.Equal(offset, rusher.position - lineman.transform.position, new VectorNear(0.05f));
         // The corners cover: each stays over a receiver (man) or drops into his zone.
         Assert.All(Enumerable.Range(6, 3), i => Assert.InRange(Def(i).GetDefAssignment(), 1, 2));
 
         // Standing in the pocket ends in a sack, credited to the tackler.
-        Until(() => gm.GetPlayStatus() != 2, 8);
+        Until(() => gm.GetPlayStatus() != 2, 20);
         PlayerInfo_2m tackler = Off(0).tackledBy;
         Assert.NotNull(tackler);
         Assert.False(tackler.offense);

@@ -90,7 +90,7 @@ public class PlayRulesTests : MatchTest
         Assert.Equal(3, gm.GetTimeouts());
 
         // Sacked in bounds: the clock runs on into the next snap until the timeout.
-        Until(() => gm.GetPlayStatus() == 1, 10);
+        Until(() => gm.GetPlayStatus() == 1, 25);
         string clock = gm.ui.clock.text;
         Run("wait 2");
         Assert.NotEqual(clock, gm.ui.clock.text);
@@ -102,6 +102,29 @@ public class PlayRulesTests : MatchTest
         Assert.Equal(clock, gm.ui.clock.text);
         Run("press GameManager_2m.CallTimeout");
         Assert.Equal(2, gm.GetTimeouts());
+
+        // A snap right after a timeout: one clock counts, a second a second.
+        Snap();
+        Until(() => gm.GetPlayStatus() == 1, 25);
+        Run("press GameManager_2m.CallTimeout");
+        Snap();
+        int time = gm.GetTime();
+        Run("wait 3");
+        Assert.Equal(time - 3, gm.GetTime());
+    }
+
+    [Fact]
+    public void TimeRunningOutWhileThePlayEnds_EndsTheGame()
+    {
+        StartMatch();
+        Snap();
+        typeof(GameManager_2m).GetField("time", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gm, 2);
+        CarryTo(gm.GetYard() + 1);
+        Kneel();
+        Assert.Equal(3, gm.GetPlayStatus());
+        Run("wait 4");
+        Assert.False(gm.GetActiveGame());
+        Assert.Equal(0, gm.GetPlayStatus());
     }
 
     [Fact]
@@ -128,8 +151,9 @@ public class PlayRulesTests : MatchTest
     [Fact]
     public void FourFailedDowns_TurnTheBallOverAndEndTheGame()
     {
+        TeamManager_2m.instance.ChangeSpeed(true, 0, 100);
         StartMatch();
-        Run("stick 0.3 1");
+        Run("stick -1 0");
         Until(() => !gm.GetActiveGame(), 60);
         Assert.Equal("Turnover on Downs", Plain(Transition));
         Assert.Equal(4, gm.drive.plays);
@@ -237,6 +261,7 @@ public class PlayRulesTests : MatchTest
         Until(() => gm.GetPlayStatus() != 2, 6);
         Assert.Same(Def(4).gameObject, ball.GetBallOwner());
         Assert.Equal(1, Off(0).playerStatistics.passInterceptions);
+        Assert.Equal(1, Def(4).playerStatistics.interceptions);
         Assert.False(gm.achieved.ChokeArtist);
         Run("wait 4");
         Assert.Equal("Interception", Plain(Transition));
@@ -300,7 +325,7 @@ public class PlayRulesTests : MatchTest
 
     [Theory]
     [InlineData(-10f, -31.432f, -10f, -31.432f)]
-    [InlineData(-22f, -40f, -14.230f, -30.766f)]
+    [InlineData(-22f, -40f, -14.202f, -32.166f)]
     [InlineData(5f, -20f, 5f, -28.032f)]
     public void MoveToSpot_KeepsTheSpotNearTheBall_AndBehindTheLine(float x, float z, float toX, float toZ)
     {

@@ -105,6 +105,11 @@ namespace UnityEngine
             return co;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) routine.Stop();
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Coroutine.running.ToArray()) if (co.owner == this) co.Stop();

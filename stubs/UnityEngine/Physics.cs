@@ -1,6 +1,7 @@
 // Stands in for UnityEngine's physics (Physics, Ray, RaycastHit, LayerMask, ForceMode), plainly: each step moves the
-// rigidbodies by their velocity and raises the collision and trigger messages of new overlaps; rays and sphere casts
-// hit colliders as axis-aligned boxes and upright capsules. There is no collision response.
+// rigidbodies by their velocity, lets the joints hold their connected bodies and raises the collision and trigger
+// messages of new overlaps; rays and sphere casts hit colliders as axis-aligned boxes and upright capsules. There is no
+// collision response.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -114,6 +115,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
                 if (!body.isKinematic && body.gameObject.activeInHierarchy) body.Step(dt);
+            foreach (Joint joint in Object.FindObjectsOfType<Joint>()) joint.Hold();
 
             var live = new List<(Collider c, Shape s, Rigidbody b)>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
