@@ -1272,6 +1272,9 @@ public class MainMenu_2m : MonoBehaviour {
 		}
 		int index = 0;
 		while (onMenu) {
+			// A label still on its earlier scroll is let finish before it is started again.
+			while (announcementQueue[index].gameObject.activeSelf)
+				yield return null;
 			StartCoroutine (ScrollAnnouncement (announcementQueue[index]));	
 			// Waits until the message's right edge (x position plus the width of its first line)
 			// has scrolled past the left edge at x 0. Only then is the next message started, so at

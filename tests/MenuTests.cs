@@ -327,9 +327,10 @@ public class MenuTests : GameTest
                 restartedFirst = Time.time;
             last = x;
         }
-        // "First news •" is 12 characters of 18 units: its end passes x 0 after 216 / 50 s, then 0.25 s.
+        // "First news •" is 12 characters of 18 units: its end passes x 0 after 216 / 50 s, then 0.25 s;
+        // it starts again once its scroll is over, (640 + 216) / 50 s after it began.
         Assert.InRange(startedSecond, 4.4f, 5f);
-        Assert.InRange(restartedFirst, startedSecond + 4.4f, startedSecond + 5.2f);
+        Assert.InRange(restartedFirst, 17.1f, 17.4f);
         Assert.Equal("Second news •", queue[1].text);
     }
 
