@@ -1256,12 +1256,14 @@ public class MainMenu_2m : MonoBehaviour {
 		StartCoroutine (RunAnnouncementsQueue ());
 	}
 	/// <summary>
-	/// Builds one ticker label per announcement from the _announcement template, then cycles
-	/// through them for as long as the menu is shown. The loop indexes announcementQueue by i, so
-	/// it assumes the queue starts empty. If the JSON holds no announcements, announcementQueue[0]
-	/// is read on an empty list and throws.
+	/// Builds one ticker label per announcement from the _announcement template, in place of the
+	/// earlier visit's labels, then cycles through them for as long as the menu is shown. If the
+	/// JSON holds no announcements, announcementQueue[0] is read on an empty list and throws.
 	/// </summary>
 	IEnumerator RunAnnouncementsQueue(){
+		foreach (TextMeshProUGUI message in announcementQueue)
+			Destroy (message.gameObject);
+		announcementQueue.Clear ();
 		for (int i = 0; i < announcements.Length; i++) {
 			announcementQueue.Add(Instantiate(_announcement).GetComponent<TextMeshProUGUI>());
 			announcementQueue[i].transform.SetParent(_announcement.transform.parent);
@@ -1279,7 +1281,7 @@ public class MainMenu_2m : MonoBehaviour {
 			// Waits until the message's right edge (x position plus the width of its first line)
 			// has scrolled past the left edge at x 0. Only then is the next message started, so at
 			// most two scroll at once and they never overlap.
-			while (announcementQueue[index].rectTransform.anchoredPosition3D.x + announcementQueue[index].textInfo.lineInfo[0].lineExtents.max.x > 0)
+			while (onMenu && announcementQueue[index].rectTransform.anchoredPosition3D.x + announcementQueue[index].textInfo.lineInfo[0].lineExtents.max.x > 0)
 				yield return null;
 			yield return Yielders.Get (0.25f);
 			index += 1;
@@ -1291,12 +1293,12 @@ public class MainMenu_2m : MonoBehaviour {
 	}
 	IEnumerator ScrollAnnouncement(TextMeshProUGUI message){
 		message.gameObject.SetActive (true);
-		// The message stops scrolling once it is fully off screen. It starts at x 0 and ends a
+		// The message stops scrolling once it is fully off screen, or the menu is left. It starts at x 0 and ends a
 		// further 640 plus its own width to the left. At 50 units per second, a 300-wide line
 		// takes (640 + 300) / 50 = 18.8 s.
 		float xTarget = -640 - message.textInfo.lineInfo[0].lineExtents.max.x; 
 		message.rectTransform.anchoredPosition3D = Vector3.zero;
-		while (message.rectTransform.anchoredPosition3D.x > xTarget) {
+		while (onMenu && message.rectTransform.anchoredPosition3D.x > xTarget) {
 			message.rectTransform.anchoredPosition3D += Vector3.left * Time.deltaTime * 50;
 			yield return null;
 		}

@@ -332,6 +332,17 @@ public class MenuTests : GameTest
         Assert.InRange(startedSecond, 4.4f, 5f);
         Assert.InRange(restartedFirst, 17.1f, 17.4f);
         Assert.Equal("Second news •", queue[1].text);
+
+        // Back at the menu after a match: the server's current messages only, on new labels.
+        TMPro.TextMeshProUGUI[] earlier = queue.ToArray();
+        GameServer.Reset();
+        GameServer.AddAnnouncement("Third news");
+        Run("press MainMenu_2m.StartGame 0", "wait 5", "press StatsGame_2m.GoToMenu", "wait 1");
+        Assert.Equal("Third news •", Assert.Single(Menu.announcementQueue).text);
+        Assert.All(earlier, label => Assert.True(label == null));
+        float at = Menu.announcementQueue[0].rectTransform.anchoredPosition3D.x;
+        Run("wait 1");
+        Assert.Equal(at - 50, Menu.announcementQueue[0].rectTransform.anchoredPosition3D.x, 1);
     }
 
     [Fact]
