@@ -382,6 +382,7 @@ public class MainMenu_2m : MonoBehaviour {
 			ui.connect.text = "<color=red>Connection Failed</color>";
 			yield return Yielders.Get (4);
 			ui.connect.text = "Connect Account";
+			yield break;
 		}
 		while (UtilityManager_2m.instance.attemptingConnect && !UtilityManager_2m.instance.SignedIn)
 			yield return null;

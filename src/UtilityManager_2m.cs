@@ -154,7 +154,6 @@ public class UtilityManager_2m : MonoBehaviour
         StatsLifetime_2m.instance.Load();
 
         SignedIn = true;
-        attemptingConnect = false;
         if (SignedInEvent != null)
             SignedInEvent(true);
     }

@@ -286,12 +286,13 @@ public class MenuTests : GameTest
         Run("services", "press MainMenu_2m.SignIn", "wait 0.5");
         Assert.Equal("<color=red>Connection Failed</color>", m.ui.connect.text);
         Assert.Equal("No player is signed in on this device.", m.notification.text);
-        Run("wait 8.5", "press MainMenu_2m.CloseWindow", "wait 0.3");
-        Assert.Equal("Connect Account", m.ui.connect.text);
+        Run("wait 4", "press MainMenu_2m.CloseWindow", "wait 0.3");
+        Assert.Equal("Connect Account", m.ui.connect.text); // after 4 s, not 8
         Assert.False(m.leaderboards.Main.activeSelf);
 
         Run("signin Ann", "press MainMenu_2m.SignIn", "wait 0.5");
         Assert.Equal("Ann", m.ui.username.text);
+        Assert.Equal("Connect Account", m.ui.connect.text); // hidden, and not marked failed
         Assert.True(m.ui.username.gameObject.activeSelf && m.ui.connected.gameObject.activeSelf && !m.ui.connect.gameObject.activeSelf);
         Assert.Equal("Ann", GameSettings_2m.GetUsername());
         Assert.True(m.leaderboards.Main.activeSelf);
