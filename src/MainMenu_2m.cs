@@ -764,7 +764,7 @@ public class MainMenu_2m : MonoBehaviour {
 	}
 	/// <summary>
 	/// Rejects bad words and empty names, restoring the current name. The preview is rebuilt only
-	/// when the name changed beyond letter case and is visible.
+	/// when the name changed beyond letter case.
 	/// </summary>
 	public void ChangeTeamName(InputField input){
 		if (BadWordManager.Contains (input.text)) {
@@ -778,8 +778,7 @@ public class MainMenu_2m : MonoBehaviour {
 		}
 		if (TeamConfig_2m.instance.PreviewTeam.Name.ToUpper () != input.text.ToUpper ()) {
 			TeamConfig_2m.instance.PreviewTeam.Name = input.text;
-			if (TeamConfig_2m.instance.PreviewTeam.ShowName)
-				TeamConfig_2m.instance.CreatePreview ();
+			TeamConfig_2m.instance.CreatePreview ();
 		}
 	}
 	public void ShowTeamName(Toggle toggle){

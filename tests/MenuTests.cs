@@ -192,6 +192,7 @@ public class MenuTests : GameTest
 
         Run("set @MainMenu_2m.team.name Hawks");
         Assert.Equal("Hawks", config.PreviewTeam.Name);
+        Assert.Equal("Hawks", config.MyTeam.Name); // kept, though the name is not shown
         Run("set @MainMenu_2m.team.name \"\"");
         Assert.Equal("Hawks", m.team.name.text); // an empty name is refused
         Run("set @MainMenu_2m.team.showName true", "wait 0.3");
