@@ -277,11 +277,13 @@ public static class Scene
         groups["customize"] = Window("PlayerWindow", go.transform);
         menu.notificationWindow = Window("NotificationWindow", go.transform).gameObject;
         menu.notification = Text("Notification", menu.notificationWindow.transform, "").GetComponent<TextMeshProUGUI>();
-        // The sub-windows slide in and out and stay active; the team editor is the team one.
+        // The sub-windows slide in and out and stay active, built closed as CloseSubWindow leaves them;
+        // the team editor is the team one.
         foreach (string sub in new[] { "TeamWindow", "DefenseWindow" })
         {
-            Transform t = Child(sub, go.transform, Vector3.zero);
-            t.gameObject.AddComponent<RectTransform>();
+            RectTransform t = Child(sub, go.transform, Vector3.zero).gameObject.AddComponent<RectTransform>();
+            t.localScale = new Vector3(0.3f, 0.3f, 1f);
+            t.offsetMin = new Vector2(sub == "TeamWindow" ? -510 : 510, 0);
             Named[sub] = t.gameObject;
         }
         groups["team"] = Named["TeamWindow"].transform; // rather than the Team panel

@@ -70,6 +70,8 @@ public class MenuTests : GameTest
         Assert.Empty(m.ui.openWindow);
         Assert.False(m.ui.backPanel.activeSelf);
 
+        RectTransform teamWindow = (RectTransform)Scene.Named["TeamWindow"].transform;
+        Assert.Equal(new[] { -510f, 0.3f }, new[] { teamWindow.offsetMin.x, teamWindow.localScale.x }); // built closed: openSubWindows is 0
         Run("press MainMenu_2m.OpenSubWindow @TeamWindow", "wait 0.3");
         Assert.Equal(1, m.ui.openSubWindows);
         Run("press MainMenu_2m.CloseSubWindow @TeamWindow", "wait 0.3", "press MainMenu_2m.OpenSubWindow @DefenseWindow", "wait 0.3",
