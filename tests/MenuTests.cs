@@ -70,6 +70,8 @@ public class MenuTests : GameTest
         Assert.Empty(m.ui.openWindow);
         Assert.False(m.ui.backPanel.activeSelf);
 
+        RectTransform teamWindow = (RectTransform)Scene.Named["TeamWindow"].transform;
+        Assert.Equal(new[] { -510f, 0.3f }, new[] { teamWindow.offsetMin.x, teamWindow.localScale.x }); // built closed: openSubWindows is 0
         Run("press MainMenu_2m.OpenSubWindow @TeamWindow", "wait 0.3");
         Assert.Equal(1, m.ui.openSubWindows);
         Run("press MainMenu_2m.CloseSubWindow @TeamWindow", "wait 0.3", "press MainMenu_2m.OpenSubWindow @DefenseWindow", "wait 0.3",
@@ -192,6 +194,7 @@ public class MenuTests : GameTest
 
         Run("set @MainMenu_2m.team.name Hawks");
         Assert.Equal("Hawks", config.PreviewTeam.Name);
+        Assert.Equal("Hawks", config.MyTeam.Name); // kept, though the name is not shown
         Run("set @MainMenu_2m.team.name \"\"");
         Assert.Equal("Hawks", m.team.name.text); // an empty name is refused
         Run("set @MainMenu_2m.team.showName true", "wait 0.3");
@@ -286,12 +289,13 @@ public class MenuTests : GameTest
         Run("services", "press MainMenu_2m.SignIn", "wait 0.5");
         Assert.Equal("<color=red>Connection Failed</color>", m.ui.connect.text);
         Assert.Equal("No player is signed in on this device.", m.notification.text);
-        Run("wait 8.5", "press MainMenu_2m.CloseWindow", "wait 0.3");
-        Assert.Equal("Connect Account", m.ui.connect.text);
+        Run("wait 4", "press MainMenu_2m.CloseWindow", "wait 0.3");
+        Assert.Equal("Connect Account", m.ui.connect.text); // after 4 s, not 8
         Assert.False(m.leaderboards.Main.activeSelf);
 
         Run("signin Ann", "press MainMenu_2m.SignIn", "wait 0.5");
         Assert.Equal("Ann", m.ui.username.text);
+        Assert.Equal("Connect Account", m.ui.connect.text); // hidden, and not marked failed
         Assert.True(m.ui.username.gameObject.activeSelf && m.ui.connected.gameObject.activeSelf && !m.ui.connect.gameObject.activeSelf);
         Assert.Equal("Ann", GameSettings_2m.GetUsername());
         Assert.True(m.leaderboards.Main.activeSelf);
@@ -327,10 +331,22 @@ public class MenuTests : GameTest
                 restartedFirst = Time.time;
             last = x;
         }
-        // "First news •" is 12 characters of 18 units: its end passes x 0 after 216 / 50 s, then 0.25 s.
+        // "First news •" is 12 characters of 18 units: its end passes x 0 after 216 / 50 s, then 0.25 s;
+        // it starts again once its scroll is over, (640 + 216) / 50 s after it began.
         Assert.InRange(startedSecond, 4.4f, 5f);
-        Assert.InRange(restartedFirst, startedSecond + 4.4f, startedSecond + 5.2f);
+        Assert.InRange(restartedFirst, 17.1f, 17.4f);
         Assert.Equal("Second news •", queue[1].text);
+
+        // Back at the menu after a match: the server's current messages only, on new labels.
+        TMPro.TextMeshProUGUI[] earlier = queue.ToArray();
+        GameServer.Reset();
+        GameServer.AddAnnouncement("Third news");
+        Run("press MainMenu_2m.StartGame 0", "wait 5", "press StatsGame_2m.GoToMenu", "wait 1");
+        Assert.Equal("Third news •", Assert.Single(Menu.announcementQueue).text);
+        Assert.All(earlier, label => Assert.True(label == null));
+        float at = Menu.announcementQueue[0].rectTransform.anchoredPosition3D.x;
+        Run("wait 1");
+        Assert.Equal(at - 50, Menu.announcementQueue[0].rectTransform.anchoredPosition3D.x, 1);
     }
 
     [Fact]
