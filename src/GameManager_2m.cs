@@ -623,15 +623,15 @@ public class GameManager_2m : MonoBehaviour
     IEnumerator ClockRunning()
     {
         // time is decremented before the check, so it can end at -1. In that case the clock text
-        // is not redrawn.
+        // is not redrawn and the drive time is not counted.
         while (runClock)
         {
             time--;
-            drive.time++;
             if (time < 0)
             {
                 break;
             }
+            drive.time++;
             ui.clock.text = ClockText();
             // Blinking starts once, exactly at 10 seconds, and continues until activeGame goes
             // false.

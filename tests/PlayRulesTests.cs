@@ -145,6 +145,8 @@ public class PlayRulesTests : MatchTest
         Assert.False(GameSettings_2m.GetDriveSuccess());
         Until(() => Get<StatsGame_2m>().canvas.enabled, 2);
         Assert.True(Get<StatsGame_2m>().canvas.enabled);
+        Run("press StatsGame_2m.ShowTeam");
+        Assert.Equal("Time\n2:00", Get<StatsGame_2m>().team.time.text);
         Assert.Equal(0, StatsLifetime_2m.instance.teamStats.WinsEasy);
     }
 
