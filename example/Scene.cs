@@ -283,7 +283,7 @@ public static class Scene
         {
             RectTransform t = Child(sub, go.transform, Vector3.zero).gameObject.AddComponent<RectTransform>();
             t.localScale = new Vector3(0.3f, 0.3f, 1f);
-            t.offsetMin = new Vector2(sub == "TeamWindow" ? -510 : 510, 0);
+            t.offsetMin = t.offsetMax = new Vector2(sub == "TeamWindow" ? -510 : 510, 0);
             Named[sub] = t.gameObject;
         }
         groups["team"] = Named["TeamWindow"].transform; // rather than the Team panel

@@ -45,7 +45,7 @@ public class Combine_2m : MonoBehaviour
 
         // Cloning keeps other renderers that share the material from getting this jersey.
         JerseyMat = new Material (JerseyMat);
-        JerseyMat.SetTexture(0, JerseyTex);
+        JerseyMat.mainTexture = JerseyTex;
         skinMeshRenderer.material = JerseyMat;
     }
 }

@@ -179,6 +179,7 @@ public class GameManager_2m : MonoBehaviour
     public void Initialize()
     {
         GameSettings_2m.ChangeDriveSuccess(false);
+        multiplayer = false;
         // The game clock, timeouts and starting spot all come from GameSettings_2m, so Initialize
         // must run after those settings are chosen.
         time = GameSettings_2m.GetTime();
@@ -215,7 +216,7 @@ public class GameManager_2m : MonoBehaviour
         // Field positions are in metres along z. 9.144 m is 10 yards, so the first-down marker
         // starts 10 yards past the ball.
         firstDownYard = yard + 9.144f;// 10 yards in meters
-        CalculateYardsToGo();
+        yardsToGo = CalculateYardsToGo();
 
         runClock = false;
         playClock = 40;
@@ -271,8 +272,9 @@ public class GameManager_2m : MonoBehaviour
         yard = -27.432f;
         awayScore = 0;
         homeScore = 0;
+        multiplayer = true;
         firstDownYard = yard + 9.144f;// 10 yards in meters
-        CalculateYardsToGo();
+        yardsToGo = CalculateYardsToGo();
 
         runClock = false;
         playClock = 40;
@@ -303,19 +305,20 @@ public class GameManager_2m : MonoBehaviour
         initPos.z = yard;
         ballManager.PlaceBall(initPos);
 
+        yardsToGo = CalculateYardsToGo();
         switch (down)
         {
             case 1:
-                ui.downInfo.text = string.Format("1st & {0}", CalculateYardsToGo());
+                ui.downInfo.text = string.Format("1st & {0}", yardsToGo);
                 break;
             case 2:
-                ui.downInfo.text = string.Format("2nd & {0}", CalculateYardsToGo());
+                ui.downInfo.text = string.Format("2nd & {0}", yardsToGo);
                 break;
             case 3:
-                ui.downInfo.text = string.Format("3rd & {0}", CalculateYardsToGo());
+                ui.downInfo.text = string.Format("3rd & {0}", yardsToGo);
                 break;
             case 4:
-                ui.downInfo.text = string.Format("4th & {0}", CalculateYardsToGo());
+                ui.downInfo.text = string.Format("4th & {0}", yardsToGo);
                 break;
         }
 
@@ -676,6 +679,7 @@ public class GameManager_2m : MonoBehaviour
         runPlayClock = running;
         if (runPlayClock)
         {
+            playClock = 40;
             StartCoroutine(PlayClockRunning());
         }
     }
@@ -684,8 +688,7 @@ public class GameManager_2m : MonoBehaviour
     {
         while (runPlayClock)
         {
-            // The play clock only counts down here and stops at 0. Nothing shown resets it to 40
-            // between plays.
+            // The play clock counts down from the 40 that RunPlayClock sets, and stops at 0.
             playClock--;
             if (playClock == 0)
             {

@@ -86,13 +86,17 @@ public static class GameSettings_2m {
         float ay = a.z - b.z;
 
         // A is |v|^2 - s^2; zero means equal speeds, so the quadratic degenerates to a linear
-        // solve for t.
+        // solve for t. A carrier running away or across gives no meeting time ahead, so aim at
+        // his current spot.
         float A = v.x * v.x + v.z * v.z - s * s;
         float B = ax * v.x + ay * v.z;
 
         float t;
-        if (A == 0)
+        if (A == 0) {
             t = -(ax * ax + ay * ay) / (2.0f * B);
+            if (t < 0 || float.IsNaN(t))
+                return a;
+        }
         else {
             float C = -B / A;
             float D = C * C - (ax * ax + ay * ay) / A;

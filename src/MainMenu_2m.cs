@@ -295,8 +295,8 @@ public class MainMenu_2m : MonoBehaviour {
 		StartCoroutine (ClosingSubWindow (window, pos));
 	}
 	/// <summary>
-	/// Shrinks the window to 0.3 and tweens its left offset from 0 to xPos. The right offset is
-	/// held at zero while it moves.
+	/// Shrinks the window to 0.3 and tweens both its offsets from 0 to xPos, so it slides off
+	/// at its own width.
 	/// </summary>
 	IEnumerator ClosingSubWindow(RectTransform window, float xPos){
 		ui.openSubWindows--;
@@ -304,7 +304,7 @@ public class MainMenu_2m : MonoBehaviour {
 		LeanTween.scale(window, new Vector3(0.3f, 0.3f, 1f), 0.25f);
 		LeanTween.value(window.gameObject, (float x) => {
 			window.offsetMin = new Vector2(x, 0f);
-			window.offsetMax = Vector2.zero;
+			window.offsetMax = new Vector2(x, 0f);
 		}, 0f, xPos, 0.25f);
 		yield return Yielders.Get (0.25f);
 		ui.inTransition = false;

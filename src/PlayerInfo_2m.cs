@@ -1616,7 +1616,7 @@ public class PlayerInfo_2m : MonoBehaviour
             refreshTime += Time.deltaTime; 
         }
 
-        if (controlled)
+        if (!controlled)
         {
             controller.Move(Vector3.zero);
         }
@@ -1642,9 +1642,9 @@ public class PlayerInfo_2m : MonoBehaviour
                 anim.SetBool("Carrying", false);
             }
 
-            // Forward or backward is chosen when the local z is larger than x; otherwise right or
-            // left by the sign of x.
-            if (hit.z > hit.x)
+            // Forward or backward is chosen when the local z is larger than x in size; otherwise
+            // right or left by the sign of x.
+            if (Mathf.Abs(hit.z) > Mathf.Abs(hit.x))
             {
                 if (hit.z > 0.0f)
                 {
@@ -1885,6 +1885,7 @@ public class PlayerInfo_2m : MonoBehaviour
         while (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             direction = gameManager.Defensive_Player[dIndex].player.transform.position - transform.position;
+            MovePlayer(direction, true);
 
             if (Vector3.Distance(gameManager.Defensive_Player[dIndex].player.transform.position, transform.position) < 1.0f)
             {

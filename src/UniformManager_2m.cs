@@ -57,9 +57,15 @@ public class UniformManager_2m : MonoBehaviour
 
     public void AssignJersey(PlayerInfo_2m _player)
     {
-        // Jerseys made by earlier calls are released before new ones are built. Players still
-        // holding those materials lose them.
-        ClearMemory();
+        // Only the jersey this player wore is released; the other players keep theirs.
+        int worn = materialInstances.IndexOf(_player.skinMesh.sharedMaterial);
+        if (worn >= 0)
+        {
+            Destroy(textureInstances[worn]);
+            Destroy(materialInstances[worn]);
+            textureInstances.RemoveAt(worn);
+            materialInstances.RemoveAt(worn);
+        }
         StartCoroutine(AssigningJersey(_player));
     }
 

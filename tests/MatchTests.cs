@@ -195,6 +195,10 @@ public class MatchTests : MatchTest
         PlayerInfo_2m[] pursuers = Enumerable.Range(0, 11).Select(Def).Where(d => !d.GetInBlock() && Vector3.Distance(d.transform.position, receiver.transform.position) > 5).ToArray();
         Assert.Contains(pursuers, d => d.GetDefAssignment() == 0);
         Assert.All(pursuers, d => Assert.True(Vector3.Dot(d.PlayerVelocity.normalized, (receiver.transform.position - d.transform.position).normalized) > 0.9f, d.name));
+        // A free lineman turns to block downfield: he runs at the defender nearest him.
+        PlayerInfo_2m blocker = Enumerable.Range(6, 5).Select(Off).Single(o => !o.GetInBlock());
+        Vector3 toDefender = Enumerable.Range(0, 11).Select(i => Def(i).transform.position - blocker.transform.position).OrderBy(v => v.magnitude).First();
+        Assert.True(Vector3.Dot(blocker.PlayerVelocity.normalized, toDefender.normalized) > 0.9f);
 
         // The run after the catch ends out of bounds; the gain is his and the passer's.
         Run("stick 1 0");
@@ -356,6 +360,9 @@ public class MatchTests : MatchTest
         Assert.False(stats.canvas.enabled);
         Assert.Empty(stats.rushing);
         Assert.True(Get<MainMenu_2m>().ui.canvas.enabled);
+        // The menu's preview jersey is rebuilt; the players keep the jerseys they wore.
+        Assert.Equal(23, Get<UniformManager_2m>().materialInstances.Count);
+        Assert.All(gm.Offensive_Player.Concat(gm.Defensive_Player), p => Assert.False(p.info.skinMesh.sharedMaterial == null, p.info.name));
     }
 
     /// <summary>
@@ -385,6 +392,7 @@ public class MatchTests : MatchTest
         Assert.Same(combine.JerseyMat, combine.skinMeshRenderer.material);
         Material first = combine.JerseyMat;
         Texture2D tex = combine.JerseyTex;
+        Assert.Same(tex, first.mainTexture);
         Assert.Equal(combine.RenderTex.width, tex.width);
 
         StartMatch();
@@ -397,5 +405,6 @@ public class MatchTests : MatchTest
         Assert.NotSame(first, combine.JerseyMat);
         Assert.Same(combine.JerseyMat, combine.skinMeshRenderer.material);
         Assert.NotSame(tex, combine.JerseyTex);
+        Assert.Same(combine.JerseyTex, combine.JerseyMat.mainTexture);
     }
 }

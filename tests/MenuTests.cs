@@ -78,6 +78,7 @@ public class MenuTests : GameTest
             "press MainMenu_2m.CloseSubWindow @DefenseWindow", "wait 0.3");
         Assert.Equal(0, m.ui.openSubWindows);
         Assert.Equal(-510, ((RectTransform)Scene.Named["TeamWindow"].transform).offsetMin.x, 3);
+        Assert.Equal(-510, ((RectTransform)Scene.Named["TeamWindow"].transform).offsetMax.x, 3); // slid off at its own width
         Assert.Equal(510, ((RectTransform)Scene.Named["DefenseWindow"].transform).offsetMin.x, 3);
         Assert.Equal(0.3f, Scene.Named["DefenseWindow"].transform.localScale.x, 3);
     }
@@ -409,6 +410,7 @@ public class MenuTests : GameTest
         GameManager_2m gm = Get<GameManager_2m>();
         Run("wait 1");
         gm.InitializeMultiplayer();
+        Assert.True(gm.GetMultiplayer());
         Assert.Equal(new object[] { 120, 0, 0, 0, -27.432f, 1, "2:00" }, new object[] { gm.GetTime(), gm.GetTimeouts(), gm.GetHomeScore(), gm.GetAwayScore(), gm.GetYard(), gm.GetDown(), gm.ClockText() });
         Assert.Equal(-27.432f + 9.144f, gm.GetFirstDownYard());
         typeof(GameManager_2m).GetField("time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(gm, 69);
@@ -420,6 +422,8 @@ public class MenuTests : GameTest
         Assert.Equal(new object[] { 10, 7, 5f }, new object[] { stats.GetRushingYards(), stats.rushingLong, stats.GetRushingAverage() });
     }
 
+    class Shifting { public int hash; public override int GetHashCode() { return hash; } }
+
     [Fact]
     public void Job22_Helpers_ReferenceComparerAndArrayWalk()
     {
@@ -428,6 +432,10 @@ public class MenuTests : GameTest
         Assert.False(same.Equals(a, b));
         Assert.True(same.Equals(a, a));
         Assert.Equal(2, new HashSet<object>(new object[] { a, b, a }, same).Count);
+        Shifting shifting = new Shifting();
+        HashSet<object> held = new HashSet<object>(same) { shifting };
+        shifting.hash = 1; // its own hash changes; the same reference is still found
+        Assert.Contains(shifting, held);
 
         List<string> visits = new List<string>();
         System.ArrayExtensions.ArrayExtensions.ForEach(new int[2, 3], (array, at) => visits.Add(string.Join(",", at)));

@@ -17,10 +17,10 @@ namespace System
 
         public override int GetHashCode(System.Object obj)
         {
-            // Null hashes to 0. The same reference always gives the same hash, which is all Equals
-            // needs.
+            // Null hashes to 0. The same reference always gives the same hash, whatever the object's
+            // own GetHashCode does, which is all Equals needs.
             if (obj == null) return 0;
-            return obj.GetHashCode();
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
         }
     }
 }

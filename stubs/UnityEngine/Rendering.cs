@@ -8,6 +8,7 @@ namespace UnityEngine
         public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
+        public Material sharedMaterial { get { return mat; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -30,8 +31,6 @@ namespace UnityEngine
             color = source.color;
             mainTexture = source.mainTexture;
         }
-
-        public void SetTexture(int nameID, Texture value) { }
     }
 
     public enum TextureFormat { RGB24 }
