@@ -147,15 +147,15 @@ public class AccountManager_2m : MonoBehaviour
     /// </summary>
     public void InitializePlayers (TeamManager_2m.PositionInfo[] _players)
     {
-        TeamManager_2m.PositionInfo[] passPlayers = new TeamManager_2m.PositionInfo[11];
-        TeamManager_2m.PositionInfo[] rushPlayers = new TeamManager_2m.PositionInfo[11];
+        TeamManager_2m.PositionInfo[] offensePlayers = new TeamManager_2m.PositionInfo[11];
+        TeamManager_2m.PositionInfo[] defensePlayers = new TeamManager_2m.PositionInfo[11];
         
         for (int i = 0; i < 22; i++)
         {
             if (_players[i].Offense)
-                passPlayers[_players[i].PosID] = _players[i];
+                offensePlayers[_players[i].PosID] = _players[i];
             else
-                rushPlayers[_players[i].PosID] = _players[i];
+                defensePlayers[_players[i].PosID] = _players[i];
         }
         
         bool needsUpdate = false;
@@ -177,9 +177,9 @@ public class AccountManager_2m : MonoBehaviour
             foundSaved = false;
         }
 
-        // This compares array references, and passPlayers is a new array, so the check always
+        // This compares array references, and offensePlayers is a new array, so the check always
         // passes whenever a save was found.
-        if (foundSaved && passPlayers != tempPlayers)
+        if (foundSaved && offensePlayers != tempPlayers)
         {
             // Saved and incoming players are compared slot by slot on the sum of five stats.
             // Example: saved 80+75+70+60+50=335 against incoming 330 means the saved roster is
@@ -187,11 +187,11 @@ public class AccountManager_2m : MonoBehaviour
             for (int i = 0; i < 11; i++)
             {
                 int sum1 = tempPlayers[i].Speed + tempPlayers[i].Acceleration + tempPlayers[i].Strength + tempPlayers[i].Catching + tempPlayers[i].ThrowPower;
-                int sum2 = passPlayers[i].Speed + passPlayers[i].Acceleration + passPlayers[i].Strength + passPlayers[i].Catching + passPlayers[i].ThrowPower;
+                int sum2 = offensePlayers[i].Speed + offensePlayers[i].Acceleration + offensePlayers[i].Strength + offensePlayers[i].Catching + offensePlayers[i].ThrowPower;
 
                 if (sum1 > sum2)
                 {
-                    Debug.Log(string.Format ("Index {0}: {1} is greater than {2}\n Sum1 = {3}, Sum2 = {4}", i, tempPlayers[i].Name, passPlayers[i].Name, sum1, sum2));
+                    Debug.Log(string.Format ("Index {0}: {1} is greater than {2}\n Sum1 = {3}, Sum2 = {4}", i, tempPlayers[i].Name, offensePlayers[i].Name, sum1, sum2));
                     needsUpdate = true;
                     break;
                 }
@@ -199,7 +199,7 @@ public class AccountManager_2m : MonoBehaviour
                 {
                     // Equal stats with a different name, number or White flag are also treated as
                     // a conflict.
-                    if (tempPlayers[i].Name != passPlayers[i].Name || tempPlayers[i].Number != passPlayers[i].Number || tempPlayers[i].White != passPlayers[i].White)
+                    if (tempPlayers[i].Name != offensePlayers[i].Name || tempPlayers[i].Number != offensePlayers[i].Number || tempPlayers[i].White != offensePlayers[i].White)
                     {
                         sameStats = true;
                     }
@@ -211,8 +211,8 @@ public class AccountManager_2m : MonoBehaviour
         // not processed at all in that case.
         if (!needsUpdate && !sameStats)
         {
-            TeamManager_2m.instance.SavePlayers(passPlayers, true);
-            TeamManager_2m.instance.LoadPlayers(passPlayers, true);
+            TeamManager_2m.instance.SavePlayers(offensePlayers, true);
+            TeamManager_2m.instance.LoadPlayers(offensePlayers, true);
         }
         else
         {
@@ -236,22 +236,22 @@ public class AccountManager_2m : MonoBehaviour
             foundSaved = false;
         }
 
-        if (foundSaved && rushPlayers != tempPlayers)
+        if (foundSaved && defensePlayers != tempPlayers)
         {
             for (int i = 0; i < 11; i++)
             {
                 int sum1 = tempPlayers[i].Speed + tempPlayers[i].Acceleration + tempPlayers[i].Strength + tempPlayers[i].Catching + tempPlayers[i].ThrowPower;
-                int sum2 = rushPlayers[i].Speed + rushPlayers[i].Acceleration + rushPlayers[i].Strength + rushPlayers[i].Catching + rushPlayers[i].ThrowPower;
+                int sum2 = defensePlayers[i].Speed + defensePlayers[i].Acceleration + defensePlayers[i].Strength + defensePlayers[i].Catching + defensePlayers[i].ThrowPower;
 
                 if (sum1 > sum2)
                 {
-                    Debug.Log(string.Format ("Index {0}: {1} is greater than {2}", i, tempPlayers[i].Name, rushPlayers[i].Name));
+                    Debug.Log(string.Format ("Index {0}: {1} is greater than {2}", i, tempPlayers[i].Name, defensePlayers[i].Name));
                     needsUpdate = true;
                     break;
                 }
                 else if (sum1 == sum2)
                 {
-                    if (tempPlayers[i].Name != rushPlayers[i].Name || tempPlayers[i].Number != rushPlayers[i].Number || tempPlayers[i].White != rushPlayers[i].White)
+                    if (tempPlayers[i].Name != defensePlayers[i].Name || tempPlayers[i].Number != defensePlayers[i].Number || tempPlayers[i].White != defensePlayers[i].White)
                     {
                         sameStats = true;
                     }
@@ -261,8 +261,8 @@ public class AccountManager_2m : MonoBehaviour
 
         if (!needsUpdate && !sameStats)
         {
-            TeamManager_2m.instance.SavePlayers(rushPlayers, false);
-            TeamManager_2m.instance.LoadPlayers(rushPlayers, false);
+            TeamManager_2m.instance.SavePlayers(defensePlayers, false);
+            TeamManager_2m.instance.LoadPlayers(defensePlayers, false);
         }
         else
         {

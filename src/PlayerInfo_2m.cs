@@ -156,7 +156,7 @@ public class PlayerInfo_2m : MonoBehaviour
     private Vector3 curDirection;
     private Vector3 targetVelocity;
 
-    private float time;
+    private float lerpFactor;
     private int timesRunning;
 
     private AnimationEvent[] footEvents = new AnimationEvent[4];
@@ -637,17 +637,17 @@ public class PlayerInfo_2m : MonoBehaviour
                     // Ends the play with a code: 5 when the ball is behind z -45.72 (a goal line
                     // 50 yards from centre), 2 when out of bounds, otherwise 1. The goal-line case
                     // takes priority.
-                    int depth = 1;
+                    int result = 1;
                     if (football.position.z < -45.72f)
                     {
-                        depth = 5;
+                        result = 5;
                     }
                     else if (outOfBounds)
                     {
-                        depth = 2;
+                        result = 2;
                     }
 
-                    gameManager.EndPlay(depth);
+                    gameManager.EndPlay(result);
                 }
             }
         }
@@ -1311,31 +1311,31 @@ public class PlayerInfo_2m : MonoBehaviour
         // near 4 * dt, and it is higher when already slow.
         if (targetVelocity == Vector3.zero)
         {
-            time = ((Vector3.Distance(velocity, targetVelocity) - PlayerSpeed) / (PlayerSpeed * -1.0f));
-            time += useController ? (4.0f * Time.deltaTime) : (4.0f * Time.fixedDeltaTime);
+            lerpFactor = ((Vector3.Distance(velocity, targetVelocity) - PlayerSpeed) / (PlayerSpeed * -1.0f));
+            lerpFactor += useController ? (4.0f * Time.deltaTime) : (4.0f * Time.fixedDeltaTime);
         }
         else
         {
             // Moving: the factor is (difference + speed) / (2 * speed) plus acceleration * dt.
             // Example: at rest, the difference is 2.75, giving (2.75 + 2.75) / 5.5 = 1, so it
             // reaches the target speed at once. A reversal gives 1.5.
-            time = ((Vector3.Distance(velocity, targetVelocity) - (PlayerSpeed * -1.0f)) / (PlayerSpeed - (PlayerSpeed * -1.0f)));
-            time += useController ? (PlayerAcceleration * Time.deltaTime) : (PlayerAcceleration * Time.fixedDeltaTime);
+            lerpFactor = ((Vector3.Distance(velocity, targetVelocity) - (PlayerSpeed * -1.0f)) / (PlayerSpeed - (PlayerSpeed * -1.0f)));
+            lerpFactor += useController ? (PlayerAcceleration * Time.deltaTime) : (PlayerAcceleration * Time.fixedDeltaTime);
         }
 
-        if (time >= 1.0f)
+        if (lerpFactor >= 1.0f)
         {
             velocity = targetVelocity;
         }
         else
         {
-            velocity = Vector3.Lerp(velocity, targetVelocity, time);
+            velocity = Vector3.Lerp(velocity, targetVelocity, lerpFactor);
         }
         
         // Only the forward component is compared; if it exceeds the speed, the whole vector is cut
         // to speed.
-        float checkTime = Vector3.Dot(velocity, master.forward);
-        if (checkTime > PlayerSpeed)
+        float forwardSpeed = Vector3.Dot(velocity, master.forward);
+        if (forwardSpeed > PlayerSpeed)
         {
             velocity = velocity.normalized * PlayerSpeed;
         }

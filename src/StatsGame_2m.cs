@@ -506,12 +506,11 @@ public class StatsGame_2m : MonoBehaviour
 		// distance is treated as metres. Example: 91.44 becomes 100.
 		team.yards.text = string.Format("Yards\n{0}", Mathf.RoundToInt(gameManager.drive.yards * 1.0936133f));
 
-		// Despite the names, "seconds" holds whole minutes and "minutes" holds the leftover
-		// seconds; the format string prints them as M:SS. Example: a drive time of 135 gives 2 and
-		// 15, shown as "2:15".
-		int seconds = Mathf.FloorToInt(gameManager.drive.time / 60);
-		int minutes = Mathf.FloorToInt(gameManager.drive.time - (seconds * 60));
-		team.time.text = string.Format("Time\n{0:0}:{1:00}", seconds, minutes);
+		// Whole minutes and the leftover seconds, printed as M:SS. Example: a drive time of 135
+		// gives 2 and 15, shown as "2:15".
+		int minutes = Mathf.FloorToInt(gameManager.drive.time / 60);
+		int seconds = Mathf.FloorToInt(gameManager.drive.time - (minutes * 60));
+		team.time.text = string.Format("Time\n{0:0}:{1:00}", minutes, seconds);
 
 		team.firstDowns.text = string.Format("1st Downs\n{0}", gameManager.drive.firstDowns);
 
