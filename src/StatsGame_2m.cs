@@ -542,14 +542,14 @@ public class StatsGame_2m : MonoBehaviour
 				// The template's TextMeshProUGUI children must number at least 2 for the info row
 				// and 7 for the passing stat row, or the indexing below throws.
 				passing.Add(new Player());
-				passing[passing.Count - 1].infoRow = Instantiate(_Passing.infoRow) as GameObject;
+				passing[passing.Count - 1].infoRow = Instantiate(_Passing.infoRow);
 				passing[passing.Count - 1].infoRow.SetActive(true);
 				passing[passing.Count - 1].infoRow.transform.SetParent(PassingSection.transform);
 				passing[passing.Count - 1].infoRow.transform.localEulerAngles = Vector3.zero;
 				passing[passing.Count - 1].infoRow.transform.localPosition = Vector3.zero;
 				passing[passing.Count - 1].infoRow.transform.localScale = Vector3.one;
 				
-				passing[passing.Count - 1].statRow = Instantiate(_Passing.statRow) as GameObject;
+				passing[passing.Count - 1].statRow = Instantiate(_Passing.statRow);
 				passing[passing.Count - 1].statRow.SetActive(true);
 				passing[passing.Count - 1].statRow.transform.SetParent(PassingSection.transform);
 				passing[passing.Count - 1].statRow.transform.localEulerAngles = Vector3.zero;
@@ -579,14 +579,14 @@ public class StatsGame_2m : MonoBehaviour
 				}
 
 				rushing.Add(new Player());
-				rushing[rushing.Count - 1].infoRow = Instantiate(_Rushing.infoRow) as GameObject;
+				rushing[rushing.Count - 1].infoRow = Instantiate(_Rushing.infoRow);
 				rushing[rushing.Count - 1].infoRow.SetActive(true);
 				rushing[rushing.Count - 1].infoRow.transform.SetParent(RushingSection.transform);
 				rushing[rushing.Count - 1].infoRow.transform.localEulerAngles = Vector3.zero;
 				rushing[rushing.Count - 1].infoRow.transform.localPosition = Vector3.zero;
 				rushing[rushing.Count - 1].infoRow.transform.localScale = Vector3.one;
 
-				rushing[rushing.Count - 1].statRow = Instantiate(_Rushing.statRow) as GameObject;
+				rushing[rushing.Count - 1].statRow = Instantiate(_Rushing.statRow);
 				rushing[rushing.Count - 1].statRow.SetActive(true);
 				rushing[rushing.Count - 1].statRow.transform.SetParent(RushingSection.transform);
 				rushing[rushing.Count - 1].statRow.transform.localEulerAngles = Vector3.zero;
@@ -614,13 +614,13 @@ public class StatsGame_2m : MonoBehaviour
 				}
 
 				receiving.Add(new Player());
-				receiving[receiving.Count - 1].infoRow = Instantiate(_Receiving.infoRow) as GameObject;
+				receiving[receiving.Count - 1].infoRow = Instantiate(_Receiving.infoRow);
 				receiving[receiving.Count - 1].infoRow.SetActive(true);
 				receiving[receiving.Count - 1].infoRow.transform.SetParent(ReceivingSection.transform);
 				receiving[receiving.Count - 1].infoRow.transform.localEulerAngles = Vector3.zero;
 				receiving[receiving.Count - 1].infoRow.transform.localPosition = Vector3.zero;
 				receiving[receiving.Count - 1].infoRow.transform.localScale = Vector3.one;
-				receiving[receiving.Count - 1].statRow = Instantiate(_Receiving.statRow) as GameObject;
+				receiving[receiving.Count - 1].statRow = Instantiate(_Receiving.statRow);
 				receiving[receiving.Count - 1].statRow.SetActive(true);
 				receiving[receiving.Count - 1].statRow.transform.SetParent(ReceivingSection.transform);
 				receiving[receiving.Count - 1].statRow.transform.localEulerAngles = Vector3.zero;
@@ -650,13 +650,13 @@ public class StatsGame_2m : MonoBehaviour
 				}
 
 				defense.Add(new Player());
-				defense[defense.Count - 1].infoRow = Instantiate(_Defense.infoRow) as GameObject;
+				defense[defense.Count - 1].infoRow = Instantiate(_Defense.infoRow);
 				defense[defense.Count - 1].infoRow.SetActive(true);
 				defense[defense.Count - 1].infoRow.transform.SetParent(DefenseSection.transform);
 				defense[defense.Count - 1].infoRow.transform.localEulerAngles = Vector3.zero;
 				defense[defense.Count - 1].infoRow.transform.localPosition = Vector3.zero;
 				defense[defense.Count - 1].infoRow.transform.localScale = Vector3.one;
-				defense[defense.Count - 1].statRow = Instantiate(_Defense.statRow) as GameObject;
+				defense[defense.Count - 1].statRow = Instantiate(_Defense.statRow);
 				defense[defense.Count - 1].statRow.SetActive(true);
 				defense[defense.Count - 1].statRow.transform.SetParent(DefenseSection.transform);
 				defense[defense.Count - 1].statRow.transform.localEulerAngles = Vector3.zero;
