@@ -211,7 +211,7 @@ public class BallManager_2m : MonoBehaviour
     /// </summary>
     IEnumerator EventChecker()
     {
-        while (ballOwner != null && gameManager.GetPlayStatus() == 2)
+        while (ballOwner != null && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             if (transform.position.z > 45.72f)
             {
@@ -395,7 +395,7 @@ public class BallManager_2m : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (gameManager.GetPlayStatus() == 2)
+        if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             if (other == EndzoneN)
             {
@@ -432,7 +432,7 @@ public class BallManager_2m : MonoBehaviour
         // Ground contact on layer 11 during flight ends the play as an incomplete pass.
         if (other.gameObject.layer == 11)
         {
-            if(ballInAir && gameManager.GetPlayStatus() == 2)
+            if(ballInAir && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
             {
                 audioSource.PlayOneShot(SoundManager_2m.instance.ballImpact);
                 // Clears the flag before EndPlay so RotatingBall's loop stops.

@@ -48,7 +48,7 @@ public class DownDetection_2m : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (gameManager.GetPlayStatus() == 2)
+        if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             if (ballManager.GetBallOwner() == player)
             {

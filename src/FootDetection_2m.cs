@@ -53,7 +53,7 @@ public class FootDetection_2m : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (gameManager.GetPlayStatus() == 2)
+        if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             if (ballManager.GetBallInAir() || ballManager.GetBallOwner() == player)
             {

@@ -147,7 +147,7 @@ public class GameManager_2m : MonoBehaviour
         firstDownLine = new VectorLine("firstDown", linePoints, Color.red, firstDownMat, size, LineType.Continuous);
 
         // Difficulty is reset to 0 on every Awake, before any saved settings are applied.
-        GameSettings_2m.ChangeDifficulty(0);
+        GameSettings_2m.ChangeDifficulty((int)GameSettings_2m.Difficulty.EASY);
         for (int i = 0; i < 11; i++)
         {
             // Positions are stored in the football's local space so the same formation can be
@@ -227,7 +227,7 @@ public class GameManager_2m : MonoBehaviour
         drive = new Drive();
         // Status 1 means the offense is lining up. ClockRunning only ends the game on expiry while
         // the status is 1.
-        playStatus = 1;
+        playStatus = (int)PlayStatus.PRESNAP;
 
         TeamManager_2m.instance.PrepareCpuDefense();
         TeamManager_2m.instance.PrepareOffense();
@@ -349,7 +349,7 @@ public class GameManager_2m : MonoBehaviour
         // The lines are redrawn after yard and firstDownYard have been finalised for the new down.
         UpdateLOSLine(true);
         UpdateFirstDownLine(true);
-        ChangePlayStatus(1);
+        ChangePlayStatus((int)PlayStatus.PRESNAP);
         DP_Random();
     }
 
@@ -646,7 +646,7 @@ public class GameManager_2m : MonoBehaviour
         }
         // Time running out only ends the game on its own while the play is at status 1. Once the
         // snap has happened (status 2), ending is left to EndPlay when the play finishes.
-        if(time <= 0 && playStatus == 1)
+        if(time <= 0 && playStatus == (int)PlayStatus.PRESNAP)
         {
             EndPlay(-1);
         }
@@ -703,7 +703,7 @@ public class GameManager_2m : MonoBehaviour
         // Timeouts only apply in single player, and they are refused once the snap has happened
         // (status 2).
         if (multiplayer) return;
-        if (GetPlayStatus() == 2) return;
+        if (GetPlayStatus() == (int)PlayStatus.BALL_LIVE) return;
 
         if (runClock)
         {
@@ -729,7 +729,7 @@ public class GameManager_2m : MonoBehaviour
         if (status >= 0 || status <= 3)
         {
             playStatus = status;
-            if(playStatus == 2)
+            if(playStatus == (int)PlayStatus.BALL_LIVE)
             {
                 RunPlayClock(false);
                 if (!runClock)
@@ -881,16 +881,16 @@ public class GameManager_2m : MonoBehaviour
         int playRange = 4;
         switch (GameSettings_2m.GetDifficulty())
         {
-            case 0:
+            case (int)GameSettings_2m.Difficulty.EASY:
                 playRange = 4;
                 break;
-            case 1://DEFAULT
+            case (int)GameSettings_2m.Difficulty.NORMAL://DEFAULT
                 playRange = 8;
                 break;
-            case 2:
+            case (int)GameSettings_2m.Difficulty.HARD:
                 playRange = 8;
                 break;
-            case 3:
+            case (int)GameSettings_2m.Difficulty.LEGACY:
                 playRange = 10;
                 break;
         }

@@ -26,24 +26,24 @@ public static class GameSettings_2m {
             difficulty = dif;
 
             switch (dif) {
-                case 0:
+                case (int)Difficulty.EASY:
                     time = 120;
                     timeouts = 3;
                     // Starting yards are in metres; for example -27.432 is 30 yards and -43.8912
                     // is 48 yards.
                     startingYard = -27.432f;
                     break;
-                case 1:
+                case (int)Difficulty.NORMAL:
                     time = 120;
                     timeouts = 2;
                     startingYard = -32.004f;
                     break;
-                case 2:
+                case (int)Difficulty.HARD:
                     time = 120;
                     timeouts = 1;
                     startingYard = -36.576f;
                     break;
-                case 3:
+                case (int)Difficulty.LEGACY:
                     time = 120;
                     timeouts = 0;
                     startingYard = -43.8912f;

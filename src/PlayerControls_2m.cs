@@ -226,7 +226,7 @@ public class PlayerControls_2m : MonoBehaviour
   {
     while ( gameManager.GetActiveGame() )
     {
-      if ( gameManager.GetPlayStatus() == 1 ) // Pre Play
+      if ( gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP )
       {
         // Always keep camera centered behind the QB
         camPos.x = 0f;
@@ -235,7 +235,7 @@ public class PlayerControls_2m : MonoBehaviour
         cameraGuide.position = camPos; 
         gameCamera.transform.eulerAngles = camRotOrig;
 
-        while ( gameManager.GetPlayStatus() == 1 )
+        while ( gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP )
         {
           yield return null;
           if ( !gameManager.GetActiveGame() )
@@ -243,7 +243,7 @@ public class PlayerControls_2m : MonoBehaviour
         }
       }
 
-      else if ( gameManager.GetPlayStatus() == 2 ) // Live Play
+      else if ( gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE )
       {
         if ( ballManager.GetBallInAir() || ballManager.HaveRunner() ) // Camera is ball focused
           yield return StartCoroutine( CameraOnBall() );
@@ -259,7 +259,7 @@ public class PlayerControls_2m : MonoBehaviour
   // Camera follows controlled player
   private IEnumerator CameraOnPlayer()
   {
-    while (ballManager.GetBallOwner() != null && ( !ballManager.HaveRunner() && gameManager.GetPlayStatus() == 2) )
+    while (ballManager.GetBallOwner() != null && ( !ballManager.HaveRunner() && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE) )
     {
       // Always keep camera centered behind the player
       camPos.x = Player.player.transform.position.x;
@@ -279,7 +279,7 @@ public class PlayerControls_2m : MonoBehaviour
     float distance = Vector3.Distance(startPos, ballManager.GetLandingPosition());
     float t = 0;
     float yDif = touchPass ? 5f : 3.5f;
-    while (ballManager.GetBallInAir() && gameManager.GetPlayStatus() == 2)
+    while (ballManager.GetBallInAir() && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
     {
       startPos = cameraGuide.position;
       t += touchPass ? Time.deltaTime * 0.1f : Time.deltaTime * 0.5f;
@@ -299,7 +299,7 @@ public class PlayerControls_2m : MonoBehaviour
     // Once player has ball, refocus camera on player
     t = 0f;
     startPos = gameCamera.transform.position;
-    while (ballManager.GetBallOwner() != null && (gameManager.GetPlayStatus() == 2) )
+    while (ballManager.GetBallOwner() != null && (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE) )
     {
       t += Time.deltaTime * 2f;
       camPos = ballManager.GetBallOwner().transform.position;
@@ -326,13 +326,13 @@ public class PlayerControls_2m : MonoBehaviour
     while (gameManager.GetActiveGame()) 
     {
       // Play hasn't started yet
-      if ( gameManager.GetPlayStatus() == 1 )
+      if ( gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP )
       {
         // Starts play when QB starts moving
         if ( (CnInputManager.GetAxis("Horizontal") != 0 || CnInputManager.GetAxis("Vertical") != 0) )
         {
           yield return null; // Delay one frame to ensure player movement gets initialized before play starts
-          gameManager.ChangePlayStatus(2);
+          gameManager.ChangePlayStatus((int)GameManager_2m.PlayStatus.BALL_LIVE);
           ballManager.ChangeBallerOwner(Player.info);
         } 
 
@@ -386,7 +386,7 @@ public class PlayerControls_2m : MonoBehaviour
 
 
       // Play has started. Check for football throw
-      else if (gameManager.GetPlayStatus() == 2 && Player.info.InPassMode() && !ballManager.HaveRunner() )
+      else if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE && Player.info.InPassMode() && !ballManager.HaveRunner() )
       {
         for (int i = 0; i < CnInputManager.TouchCount; i++)
         {
@@ -476,7 +476,7 @@ public class PlayerControls_2m : MonoBehaviour
     yield return null; // Delay one frame to ensure player movement gets initialized before play starts
     while ( gameManager.GetActiveGame() )
     {
-      if ( gameManager.GetPlayStatus() == 2 )
+      if ( gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE )
       {
         // Delay one frame before movement begins to avoid null reference error
         if (first)
@@ -523,7 +523,7 @@ public class PlayerControls_2m : MonoBehaviour
       if (Player != null)
       {
         // Respond to player input and handle player rotation / ball movement
-        if (gameManager.GetPlayStatus() == 2 && !isPerforming )
+        if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE && !isPerforming )
         {
           Player.info.MovePlayer(targetVelocity, false);
         }
@@ -685,7 +685,7 @@ public class PlayerControls_2m : MonoBehaviour
   // throws the football to where the user tapped
   private void ThrowBall()
   {
-    if (gameManager.GetPlayStatus() != 2 || Player.info.GetFalling())
+    if (gameManager.GetPlayStatus() != (int)GameManager_2m.PlayStatus.BALL_LIVE || Player.info.GetFalling())
       return;
 
     // STOP PLAYER IN PLACE!!!
@@ -1011,7 +1011,7 @@ public class PlayerControls_2m : MonoBehaviour
   {
     yield return Yielders.Get(1.5f);
 
-    if ( ballManager.HaveRunner() || gameManager.GetPlayStatus() != 2 ) // Hide the pass / run UX if player Ran or Passed ball or gamemanager is no longer live play status
+    if ( ballManager.HaveRunner() || gameManager.GetPlayStatus() != (int)GameManager_2m.PlayStatus.BALL_LIVE ) // Hide the pass / run UX if player Ran or Passed ball or gamemanager is no longer live play status
       ShowQBActionSet(false);
     else if (showPass)
     {

@@ -48,7 +48,7 @@ public class PlayerInfo_2m : MonoBehaviour
                 return maxSpeed * speed / 2.0f;
             }
 
-            if (gameManager.GetPlayStatus() == 1) 
+            if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP) 
             { 
                 return 2.0f; 
             }
@@ -616,12 +616,12 @@ public class PlayerInfo_2m : MonoBehaviour
                 master.localEulerAngles = Vector3.zero;
             }
         }
-        else if (gameManager.GetPlayStatus() == 1)
+        else if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP)
         {
             master.localEulerAngles = Vector3.zero;
         }      
 
-        if (gameManager.GetPlayStatus() == 2)
+        if (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             if (CheckOutOfBounds())
             {
@@ -1216,7 +1216,7 @@ public class PlayerInfo_2m : MonoBehaviour
         // Shifts the path 0.3 m backward until a 0.33 m sphere cast toward the target hits no
         // player, or the path is 3 m behind the line. The player then walks back, across, and up
         // to the spot.
-        while (!isClear && gameManager.GetPlayStatus() == 1)
+        while (!isClear && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP)
         {
             direction = tempTargetPos - tempPos;
 
@@ -1237,7 +1237,7 @@ public class PlayerInfo_2m : MonoBehaviour
             }
         }
 
-        while (Vector3.Distance(transform.position, tempPos) > 0.3f && gameManager.GetPlayStatus() == 1 && pre_isMoving)
+        while (Vector3.Distance(transform.position, tempPos) > 0.3f && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP && pre_isMoving)
         {
             direction = tempPos - transform.position;
             MovePlayer(direction, true);
@@ -1248,7 +1248,7 @@ public class PlayerInfo_2m : MonoBehaviour
             DoNotPassLOS();
         }
 
-        while (Vector3.Distance(transform.position, tempTargetPos) > 0.3f && gameManager.GetPlayStatus() == 1 && pre_isMoving)
+        while (Vector3.Distance(transform.position, tempTargetPos) > 0.3f && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP && pre_isMoving)
         {
             direction = tempTargetPos - transform.position;
             MovePlayer(direction, true);
@@ -1257,7 +1257,7 @@ public class PlayerInfo_2m : MonoBehaviour
             DoNotPassLOS();
         }
 
-        while (Vector3.Distance(transform.position, targetPosition) > 0.3f && gameManager.GetPlayStatus() == 1 && pre_isMoving)
+        while (Vector3.Distance(transform.position, targetPosition) > 0.3f && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP && pre_isMoving)
         {
             direction = targetPosition - transform.position;
             MovePlayer(direction, true);
@@ -1271,7 +1271,7 @@ public class PlayerInfo_2m : MonoBehaviour
         if (pre_isMoving)
         {
             pre_isMoving = false;
-            while (gameManager.GetPlayStatus() == 1 && !pre_isMoving && controller.velocity != Vector3.zero)
+            while (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.PRESNAP && !pre_isMoving && controller.velocity != Vector3.zero)
             {
                 MovePlayer(Vector3.zero, true);
                 yield return null;
@@ -1894,7 +1894,7 @@ public class PlayerInfo_2m : MonoBehaviour
 
             if (inBlock)
             {
-                while (inBlock && gameManager.GetPlayStatus() == 2)
+                while (inBlock && gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE)
                 {
                     yield return null;
                 }
@@ -1936,12 +1936,12 @@ public class PlayerInfo_2m : MonoBehaviour
                 break;
         }
         
-        while (gameManager.GetPlayStatus() != 2)
+        while (gameManager.GetPlayStatus() != (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             yield return null;
         }
 
-        while (gameManager.GetPlayStatus() == 2 && !ballManager.HaveRunner())
+        while (gameManager.GetPlayStatus() == (int)GameManager_2m.PlayStatus.BALL_LIVE && !ballManager.HaveRunner())
         {
             dIndex = -1;
             nearest = 100.0f;
@@ -2435,7 +2435,7 @@ public class PlayerInfo_2m : MonoBehaviour
 
     private void OnCollisionEnter(Collision other)
     {
-        if (gameManager.GetPlayStatus() != 2)
+        if (gameManager.GetPlayStatus() != (int)GameManager_2m.PlayStatus.BALL_LIVE)
         {
             return;
         }

@@ -120,19 +120,19 @@ public class StatsGame_2m : MonoBehaviour
 		string difficulty = "easy";
 		switch (GameSettings_2m.GetDifficulty())
 		{
-			case 0:
+			case (int)GameSettings_2m.Difficulty.EASY:
 				_achieved = AccountManager_2m.instance.easyA;
 				difficulty = "easy";
 				break;
-			case 1:
+			case (int)GameSettings_2m.Difficulty.NORMAL:
 				_achieved = AccountManager_2m.instance.mediumA;
 				difficulty = "medium";
 				break;
-			case 2:
+			case (int)GameSettings_2m.Difficulty.HARD:
 				_achieved = AccountManager_2m.instance.hardA;
 				difficulty = "hard";
 				break;
-			case 3:
+			case (int)GameSettings_2m.Difficulty.LEGACY:
 				_achieved = AccountManager_2m.instance.extremeA;
 				difficulty = "extreme";
 				break;
@@ -458,21 +458,21 @@ public class StatsGame_2m : MonoBehaviour
 		{
 			switch (GameSettings_2m.GetDifficulty())
 			{
-				case 0:
+				case (int)GameSettings_2m.Difficulty.EASY:
 					StatsLifetime_2m.instance.teamStats.WinsEasy++;
 					// Steps for a win rise with difficulty: 1, 2, 4 and 9 for easy to extreme.
 					// These are separate from the per-achievement steps.
 					StartCoroutine(AddingSteps(1));
 					break;
-				case 1:
+				case (int)GameSettings_2m.Difficulty.NORMAL:
 					StatsLifetime_2m.instance.teamStats.WinsMedium++;
 					StartCoroutine(AddingSteps(2));
 					break;
-				case 2:
+				case (int)GameSettings_2m.Difficulty.HARD:
 					StatsLifetime_2m.instance.teamStats.WinsHard++;
 					StartCoroutine(AddingSteps(4));
 					break;
-				case 3:
+				case (int)GameSettings_2m.Difficulty.LEGACY:
 					StatsLifetime_2m.instance.teamStats.WinsExtreme++;
 					StartCoroutine(AddingSteps(9));
 					break;

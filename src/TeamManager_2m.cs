@@ -448,10 +448,10 @@ public class TeamManager_2m : MonoBehaviour
 	{
 		switch (GameSettings_2m.GetDifficulty())
 		{
-			case 0: SetupEasyD(); break;
-			case 1: SetupMediumD(); break;
-			case 2: SetupHardD(); break;
-			case 3: SetupExtremeD(); break;
+			case (int)GameSettings_2m.Difficulty.EASY: SetupEasyD(); break;
+			case (int)GameSettings_2m.Difficulty.NORMAL: SetupMediumD(); break;
+			case (int)GameSettings_2m.Difficulty.HARD: SetupHardD(); break;
+			case (int)GameSettings_2m.Difficulty.LEGACY: SetupExtremeD(); break;
 		}
 
 		// This overwrites the match's defending players. SetupDefaultDefense must therefore have
