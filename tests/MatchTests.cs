@@ -1,5 +1,6 @@
-// The match jobs (4 to 10 and 19), each driven as the example's command lines do: menu buttons, the
-// joystick, touches on the field and frames of game time.
+// The match jobs (start a match, run and pass plays, pre-snap control, audibles, the CPU defence, the
+// end of a drive, the broadcast camera), each driven as the example's command lines do: menu buttons,
+// the joystick, touches on the field and frames of game time.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -104,7 +105,7 @@ public class MatchTests : MatchTest
     [InlineData(1, 2, "15", "Medium", "Larkin")]
     [InlineData(2, 1, "10", "Hard", "Halen")]
     [InlineData(3, 0, "2", "+++", "Wexford")]
-    public void Job04_StartGame_SetsUpTheDriveAgainstTheCpuOfThatDifficulty(int difficulty, int timeouts, string spot, string opponent, string firstDefender)
+    public void StartGame_SetsUpTheDriveAgainstTheCpuOfThatDifficulty(int difficulty, int timeouts, string spot, string opponent, string firstDefender)
     {
         string myName = TeamManager_2m.instance.oPlayer[0].Name;
         StartMatch(difficulty);
@@ -137,7 +138,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job05_RunPlay_SnapRushOutOfBoundsStopsTheClock()
+    public void RunPlay_SnapRushOutOfBoundsStopsTheClock()
     {
         TeamManager_2m.instance.ChangeSpeed(true, 0, 100);
         StartMatch();
@@ -168,7 +169,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job06_PassPlay_BulletPassCaughtAndRunOutOfBounds()
+    public void PassPlay_BulletPassCaughtAndRunOutOfBounds()
     {
         StartMatch();
         float los = gm.GetYard();
@@ -212,7 +213,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job07_PreSnap_SelectAndSendAReceiver_DrawARoute_SwitchModes_AndMoves()
+    public void PreSnap_SelectAndSendAReceiver_DrawARoute_SwitchModes_AndMoves()
     {
         StartMatch();
         PlayerInfo_2m wr1 = Off(1), wr2 = Off(2);
@@ -252,7 +253,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job08_Audible_HeldSavesTheFiveRoutes_AShortPressLoadsThemBack()
+    public void Audible_HeldSavesTheFiveRoutes_AShortPressLoadsThemBack()
     {
         StartMatch();
         float los = gm.GetYard();
@@ -282,7 +283,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job09_CpuDefence_RushCoverBlockAndTackle()
+    public void CpuDefence_RushCoverBlockAndTackle()
     {
         StartMatch();
         Vector3 qb = Off(0).transform.position;
@@ -315,7 +316,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job10_EndOfDrive_StatsScreenWinAchievementsAndBackToMenu()
+    public void EndOfDrive_StatsScreenWinAchievementsAndBackToMenu()
     {
         TeamManager_2m.instance.ChangeSpeed(true, 0, 100);
         TeamManager_2m.instance.ChangeStrength(true, 0, 100);
@@ -382,7 +383,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void Job19_BroadcastCameraFollowsTheBall_JerseyCombinedAtStartAndOnSpace()
+    public void BroadcastCameraFollowsTheBall_JerseyCombinedAtStartAndOnSpace()
     {
         CameraCinema_2m cinema = Get<CameraCinema_2m>();
         Combine_2m combine = Get<Combine_2m>();

@@ -1,4 +1,6 @@
-// One test per menu-side job of JOBS.md (1, 2, 3, 11-18, 20-22), driven through the example's commands.
+// One test per menu-side job (launch, panels, settings, account, customizing, lifetime statistics,
+// leaderboards, sign-in, announcements, tips, roster rules, settings and maths, helpers), driven
+// through the example's commands.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,7 +15,7 @@ using Xunit;
 public class MenuTests : GameTest
 {
     [Fact]
-    public void Job01_Launch_FirstLaunchSavesDefaultsLaterLaunchLoadsThem()
+    public void Launch_FirstLaunchSavesDefaultsLaterLaunchLoadsThem()
     {
         string screen = Run("wait 1", "screen");
         Assert.Contains("version: v1.1.2", screen);
@@ -44,7 +46,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job02_PanelsAndWindows_WrapStackAndSlide()
+    public void PanelsAndWindows_WrapStackAndSlide()
     {
         MainMenu_2m m = Menu;
         Run("wait 1", "press MainMenu_2m.MoveBackward", "press MainMenu_2m.MoveBackward"); // the second comes mid-turn: ignored
@@ -84,7 +86,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job03_Settings_FlipSaveAndRestore()
+    public void Settings_FlipSaveAndRestore()
     {
         Run("wait 1", "press MainMenu_2m.ToggleAutoSignIn", "press MainMenu_2m.ToggleVolumeGrass", "press MainMenu_2m.TogglePlayerIcons");
         Build();
@@ -122,7 +124,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job11_AccountAndProgress_SavedRestoredAndReconciled()
+    public void AccountAndProgress_SavedRestoredAndReconciled()
     {
         Run("wait 1", "press UtilityManager_2m.AddSteps 13", "press MainMenu_2m.EditPlayerOffense 0", "press MainMenu_2m.AddStatToPlayer Speed");
         Assert.Equal(new[] { 3, 0, 13, 1, 1 }, new[] { Info.Steps, Info.StatPoints, Info.TotalSteps, Info.TotalStatPoints, Info.TotalSpent });
@@ -150,7 +152,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job12_CustomizePlayer_EditsSavedAndWornInMatch()
+    public void CustomizePlayer_EditsSavedAndWornInMatch()
     {
         MainMenu_2m m = Menu;
         Run("wait 1", "press MainMenu_2m.EditPlayerOffense 1");
@@ -175,7 +177,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job13_CustomizeTeam_ColoursNameAndUnpaidPurchase()
+    public void CustomizeTeam_ColoursNameAndUnpaidPurchase()
     {
         MainMenu_2m m = Menu;
         TeamConfig_2m config = TeamConfig_2m.instance;
@@ -208,7 +210,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job14_LifetimeStatistics_TeamAndPlayerRows()
+    public void LifetimeStatistics_TeamAndPlayerRows()
     {
         StatsLifetime_2m s = StatsLifetime_2m.instance;
         s.teamStats.WinsEasy = 3;
@@ -245,7 +247,7 @@ public class MenuTests : GameTest
     [InlineData("Passing", "PassingSort", "PassCompletions,PassAttempts,PassYards,PassAverage,PassTouchdowns,PassInterceptions,PassLong")]
     [InlineData("Rushing", "RushingSort", "RushingAttempts,RushingYards,RushingAverage,RushingTouchdowns,RushingLong")]
     [InlineData("Receiving", "ReceivingSort", "ReceivingCatches,ReceivingYards,ReceivingAverage,ReceivingTouchdowns,ReceivingLong")]
-    public void Job15_Leaderboards_RankedBySortedField(string board, string sort, string fields)
+    public void Leaderboards_RankedBySortedField(string board, string sort, string fields)
     {
         Run("wait 1", "signin Ann", "press MainMenu_2m.SignIn", "press MainMenu_2m.MoveBackward", "wait 0.6", "press MainMenu_2m.MoveBackward", "wait 0.6");
         MainMenu_2m.Leaderboards lb = Menu.leaderboards;
@@ -279,7 +281,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job16_SignIn_UnavailableFailingSucceedingAndAuto()
+    public void SignIn_UnavailableFailingSucceedingAndAuto()
     {
         MainMenu_2m m = Menu;
         Run("wait 1", "press MainMenu_2m.SignIn", "wait 0.5", "press MainMenu_2m.SignIn"); // the second press comes while the error shows
@@ -310,7 +312,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job17_Announcements_ScrollInTurnAndRepeat()
+    public void Announcements_ScrollInTurnAndRepeat()
     {
         Run("wait 1");
         Assert.Empty(Menu.announcementQueue); // no messages on the server: no ticker
@@ -351,7 +353,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job18_GameTips_CycleAndShowInMatch()
+    public void GameTips_CycleAndShowInMatch()
     {
         string[] tips = Enumerable.Range(0, 6).Select(GameTips_2m.GetGameTip).ToArray();
         int next = (Array.IndexOf(tips, GameTips_2m.GetGameTip()) + 1) % 6;
@@ -364,7 +366,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job20_RosterRules_ValidateInMemorySaveAndLoad()
+    public void RosterRules_ValidateInMemorySaveAndLoad()
     {
         Assert.Equal("= True", Run("wait 1", "press TeamManager_2m.ChangeName true 2 Cole").Trim());
         Assert.Equal("= False", Run("press TeamManager_2m.ChangeName true 11 Cole").Trim()); // no slot 11
@@ -395,7 +397,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job21_SettingsAndMaths()
+    public void SettingsAndMaths()
     {
         GameSettings_2m.ChangeDifficulty(2);
         GameSettings_2m.ChangeDifficulty(4); // out of range: ignored
@@ -425,7 +427,7 @@ public class MenuTests : GameTest
     class Shifting { public int hash; public override int GetHashCode() { return hash; } }
 
     [Fact]
-    public void Job22_Helpers_ReferenceComparerAndArrayWalk()
+    public void Helpers_ReferenceComparerAndArrayWalk()
     {
         System.ReferenceEqualityComparer same = new System.ReferenceEqualityComparer();
         string a = new string('x', 3), b = new string('x', 3);
