@@ -1274,7 +1274,7 @@ public class MainMenu_2m : MonoBehaviour {
 		}
 		int index = 0;
 		while (onMenu) {
-			// A label still on its earlier scroll is let finish before it is started again.
+			// A label still on its earlier scroll is allowed to finish before it is started again.
 			while (announcementQueue[index].gameObject.activeSelf)
 				yield return null;
 			StartCoroutine (ScrollAnnouncement (announcementQueue[index]));	
@@ -1293,9 +1293,9 @@ public class MainMenu_2m : MonoBehaviour {
 	}
 	IEnumerator ScrollAnnouncement(TextMeshProUGUI message){
 		message.gameObject.SetActive (true);
-		// The message stops scrolling once it is fully off screen, or the menu is left. It starts at x 0 and ends a
-		// further 640 plus its own width to the left. At 50 units per second, a 300-wide line
-		// takes (640 + 300) / 50 = 18.8 s.
+		// The message stops scrolling once it is fully off screen, or the menu is left. It starts
+		// at x 0 and ends a further 640 plus its own width to the left. At 50 units per second, a
+		// 300-wide line takes (640 + 300) / 50 = 18.8 s.
 		float xTarget = -640 - message.textInfo.lineInfo[0].lineExtents.max.x; 
 		message.rectTransform.anchoredPosition3D = Vector3.zero;
 		while (onMenu && message.rectTransform.anchoredPosition3D.x > xTarget) {
