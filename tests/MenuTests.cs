@@ -79,8 +79,8 @@ public class MenuTests : GameTest
         Run("press MainMenu_2m.CloseSubWindow @TeamWindow", "wait 0.3", "press MainMenu_2m.OpenSubWindow @DefenseWindow", "wait 0.3",
             "press MainMenu_2m.CloseSubWindow @DefenseWindow", "wait 0.3");
         Assert.Equal(0, m.ui.openSubWindows);
-        Assert.Equal(-510, ((RectTransform)Scene.Named["TeamWindow"].transform).offsetMin.x, 3);
-        Assert.Equal(-510, ((RectTransform)Scene.Named["TeamWindow"].transform).offsetMax.x, 3); // slid off at its own width
+        Assert.Equal(-510, teamWindow.offsetMin.x, 3);
+        Assert.Equal(-510, teamWindow.offsetMax.x, 3); // slid off at its own width
         Assert.Equal(510, ((RectTransform)Scene.Named["DefenseWindow"].transform).offsetMin.x, 3);
         Assert.Equal(0.3f, Scene.Named["DefenseWindow"].transform.localScale.x, 3);
     }
